@@ -482,7 +482,7 @@ namespace CyveDex.Controls
             // waiting, so a background setter never blocks.
             if (this.InvokeRequired) 
             {
-                Object[] args   = {text};
+                object[] args   = {text};
                 this.BeginInvoke(setToolTipText, args);
                 return;
             }

@@ -171,7 +171,7 @@ namespace CyveDex.Controls
 					{
 						try
 						{
-							val = new CyveDex.Values.Double( Convert.ToDouble( value ) );
+							val = new CyveDex.Values.Double( System.Convert.ToDouble( value ) );
 						}
 						catch( Exception )
 						{

@@ -471,7 +471,7 @@ namespace CyveDex.Channels
 			// Live values are stamped with local DateTime.Now when they are raised, not with the
 			// time the reading was taken.
 			if (logValueChangedHandler != null && logLiveValues == true)
-				logValueChangedHandler(this, new LogValue(newVal, DateTime.Now));
+				logValueChangedHandler(this, new LogValue(newVal, System.DateTime.Now));
 		}
 		#endregion
 
@@ -527,7 +527,7 @@ namespace CyveDex.Channels
 		/// <summary>Invokes any LogValueChanged event delegate.</summary>
 		/// <param name="logValue">Value of the log</param>
 		/// <param name="timeStamp">Time of log</param>
-		protected void OnLogValueChanged(int logValue, DateTime timeStamp) 
+		protected void OnLogValueChanged(int logValue, System.DateTime timeStamp) 
 		{
 			// The integer is wrapped as an Integer value before being logged.
 			if (this.logValueChangedHandler != null)
@@ -536,7 +536,7 @@ namespace CyveDex.Channels
 		/// <summary>Invokes any LogValueChanged event delegate.</summary>
 		/// <param name="logValue">Value of the log</param>
 		/// <param name="timeStamp">Time of log</param>
-		protected void OnLogValueChanged(CyveDex.Values.Value logValue, DateTime timeStamp) 
+		protected void OnLogValueChanged(CyveDex.Values.Value logValue, System.DateTime timeStamp) 
 		{
 			// Wraps the given Value in a new Integer, whatever its own type.
 			if (this.logValueChangedHandler != null)
@@ -545,7 +545,7 @@ namespace CyveDex.Channels
 		/// <summary>Invokes any LogValueChanged event delegate.</summary>
 		/// <param name="logValue">Value of the log</param>
 		/// <param name="timeStamp">Time of log</param>
-		protected void OnLogValueChanged(string logValue, DateTime timeStamp) 
+		protected void OnLogValueChanged(string logValue, System.DateTime timeStamp) 
 		{
 			// Wraps the text in a Text value so that loggers receive a uniform LogValue.
 			if (this.logValueChangedHandler != null)
@@ -554,7 +554,7 @@ namespace CyveDex.Channels
 		/// <summary>Invokes any LogValueChanged event delegate.</summary>
 		/// <param name="logValue">Value of the log</param>
 		/// <param name="timeStamp">Time of log</param>
-		protected void OnLogValueChanged(double logValue, DateTime timeStamp) 
+		protected void OnLogValueChanged(double logValue, System.DateTime timeStamp) 
 		{
 			// Wraps the number in CyveDex.Values.Double, which is written out in full to avoid
 			// System.Double.
@@ -564,7 +564,7 @@ namespace CyveDex.Channels
 		/// <summary>Invokes any LogValueChanged event delegate.</summary>
 		/// <param name="logValue">Value of the log</param>
 		/// <param name="timeStamp">Time of log</param>
-		protected void OnLogValueChanged(bool logValue, DateTime timeStamp) 
+		protected void OnLogValueChanged(bool logValue, System.DateTime timeStamp) 
 		{
 			// Uses CyveDex.Values.Boolean, not System.Boolean, for the same reason.
 			if (this.logValueChangedHandler != null)

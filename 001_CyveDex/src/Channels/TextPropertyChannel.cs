@@ -123,9 +123,9 @@ namespace CyveDex.Channels
                 }
                 if (!string.IsNullOrEmpty(channelName))
                 {
-                   // Anything found that is not an CyveDex.Channels.Object leaves linkChannel null,
+                   // Anything found that is not an CyveDex.Object leaves linkChannel null,
                    // and the value becomes NotConnected.
-                   linkChannel = OnObjectSearch(channelName) as CyveDex.Channels.Object;
+                   linkChannel = OnObjectSearch(channelName) as CyveDex.Object;
                     if (linkChannel != null)
                     {
                         linkChannel.PropertyChanged += new PropertyChangedEventHandler(this.OnPropertyChanged);
@@ -239,7 +239,7 @@ namespace CyveDex.Channels
             }
 		}
 
-        private Object linkChannel = null;
+        private CyveDex.Object linkChannel = null;
 
         private bool connected = false;
 		private string propertyName = "";

@@ -87,7 +87,7 @@ namespace CyveDex.Values
 		/// <remarks>
 		/// Not supported.
 		/// </remarks>
-		public DateTime ToDateTime(System.IFormatProvider provider)
+		public System.DateTime ToDateTime(System.IFormatProvider provider)
 		{
 			return System.Convert.ToDateTime(val,provider);
 		}

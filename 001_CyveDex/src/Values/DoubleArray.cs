@@ -31,7 +31,7 @@ namespace CyveDex.Values
 		/// <param name="culture">A CultureInfo object that specifies the culture to represent the font.</param>
 		/// <param name="value">The Object to conevert.</param>
 		/// <returns>An Object that represents the converted object.</returns>
-		public override Object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, Object value)
+		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
 		{
 			String s = value as String;
 
@@ -55,7 +55,7 @@ namespace CyveDex.Values
 		/// <param name="value">The Object to convert.</param>
 		/// <param name="destinationType">The Type this conversion will result in.</param>
 		/// <returns>An Object that represents the converted value.</returns>
-		public override Object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, Object value, Type destinationType)
+		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
 			if (culture == null)
 			{
@@ -148,7 +148,7 @@ namespace CyveDex.Values
 		{
 			val = new double[1];
 			// Text that does not parse gives a single NaN element instead of an exception.
-			if (!Double.TryParse(value, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out val[0]))
+			if (!double.TryParse(value, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out val[0]))
 			{
 				val[0] = double.NaN;
 			}
@@ -191,7 +191,7 @@ namespace CyveDex.Values
 		/// </summary>
 		/// <param name="provider">An IFormatProvider interface implementation that supplies culture-specific formatting information.</param>
 		/// <returns>A DateTime instance equivalent to the value of this instance.</returns>
-		public DateTime ToDateTime(IFormatProvider provider)
+		public System.DateTime ToDateTime(IFormatProvider provider)
 		{
 			return System.Convert.ToDateTime(val, provider);
 		}
@@ -428,7 +428,7 @@ namespace CyveDex.Values
 		/// </summary>
 		/// <param name="obj">The object to compare with.</param>
 		/// <returns>True of the objects match.</returns>
-		public override bool Equals(Object obj)
+		public override bool Equals(object obj)
 		{
 			// Equals always returns false, even for the same instance.
 			return false;

@@ -56,7 +56,7 @@ namespace CyveDex.Values
 		/// </summary>
 		/// <param name="provider">An IFormatProvider interface implementation that supplies culture-specific formatting information.</param>
 		/// <returns>A DateTime instance equivalent to the value of this instance.</returns>
-		public DateTime ToDateTime(IFormatProvider provider)
+		public System.DateTime ToDateTime(IFormatProvider provider)
 		{
 			return System.Convert.ToDateTime(val, provider);
 		}
@@ -318,7 +318,7 @@ namespace CyveDex.Values
 		/// </summary>
 		/// <param name="obj">The object to compare with.</param>
 		/// <returns>True of the objects match.</returns>
-		public override bool Equals(Object obj)
+		public override bool Equals(object obj)
 		{
 			// Because == is by reference, Equals is true only when obj is this same instance, even
 			// though GetHashCode is built from the number.
@@ -345,7 +345,7 @@ namespace CyveDex.Values
 		/// </summary>
 		/// <param name="obj">Who's worth are we comparing this with.</param>
 		/// <returns>-1 for less than, 0 for the same or 1 for greater than.</returns>
-		public override int CompareTo(Object obj)
+		public override int CompareTo(object obj)
 		{
 			// Another Integer is compared by number; anything else is first converted with the
 			// current culture.

@@ -67,7 +67,7 @@ namespace CyveDex.Values {
 		/// </summary>
 		/// <param name="provider">Format provider.</param>
 		/// <returns>Returns the value as a DateTime.</returns>
-		public DateTime ToDateTime(IFormatProvider provider) {
+		public System.DateTime ToDateTime(IFormatProvider provider) {
 			return System.Convert.ToDateTime(val, provider);
 		}
 		
@@ -90,11 +90,11 @@ namespace CyveDex.Values {
 
 			// This overload ignores the provider and parses with current culture settings. Text
 			// that does not parse gives NaN.
-			if(Double.TryParse(val, out result)) {
+			if(double.TryParse(val, out result)) {
 				return result;
 			}
 
-			return Double.NaN;
+			return double.NaN;
 		}
 		
 		/// <summary>
@@ -211,11 +211,11 @@ namespace CyveDex.Values {
 			// NumberStyles.Any accepts thousands separators, currency symbols and parentheses in
 			// current-culture text; failure gives NaN, so threshold checks treat such text as
 			// normal.
-			if(Double.TryParse(val, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out result)) {
+			if(double.TryParse(val, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out result)) {
 				return result;
 			}
 
-			return Double.NaN;
+			return double.NaN;
 		}
 
 		/// <summary>

@@ -30,7 +30,7 @@ namespace CyveDex.Values
 		/// <param name="culture">A CultureInfo object that specifies the culture to represent the font.</param>
 		/// <param name="value">The Object to conevert.</param>
 		/// <returns>An Object that represents the converted object.</returns>
-		public override Object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, Object value)
+		public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
 		{
 			String s = value as String;
 
@@ -54,7 +54,7 @@ namespace CyveDex.Values
 		/// <param name="value">The Object to convert.</param>
 		/// <param name="destinationType">The Type this conversion will result in.</param>
 		/// <returns>An Object that represents the converted value.</returns>
-		public override Object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, Object value, Type destinationType)
+		public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
 		{
 			CyveDex.Values.TimeSpan timeSpan = value as CyveDex.Values.TimeSpan;
 
@@ -110,9 +110,9 @@ namespace CyveDex.Values
 		{
 			// A time-only string gets today's date, so the span is measured from DateTime.MinValue
 			// and covers the whole date plus the time, not just the time of day.
-			DateTime dt = System.Convert.ToDateTime(value, DateTimeFormatInfo.CurrentInfo);
+			System.DateTime dt = System.Convert.ToDateTime(value, DateTimeFormatInfo.CurrentInfo);
 
-			val = dt - DateTime.MinValue;
+			val = dt - System.DateTime.MinValue;
 		}
 
 		/// <summary>
@@ -152,7 +152,7 @@ namespace CyveDex.Values
 		/// </summary>
 		/// <param name="provider">An IFormatProvider interface implementation that supplies culture-specific formatting information.</param>
 		/// <returns>A DateTime instance equivalent to the value of this instance.</returns>
-		public DateTime ToDateTime(IFormatProvider provider)
+		public System.DateTime ToDateTime(IFormatProvider provider)
 		{
 			return System.Convert.ToDateTime(val, provider);
 		}
@@ -339,7 +339,7 @@ namespace CyveDex.Values
 		/// </summary>
 		/// <param name="obj">Who's worth are we comparing this with.</param>
 		/// <returns>-1 for less than, 0 for the same or 1 for greater than.</returns>
-		public override int CompareTo(Object obj)
+		public override int CompareTo(object obj)
 		{
 			// Non-TimeSpan objects, including null, always sort as greater than this value.
 			TimeSpan objTimeSpan = obj as TimeSpan;
@@ -400,7 +400,7 @@ namespace CyveDex.Values
 		/// </summary>
 		/// <param name="obj">The object to compare with.</param>
 		/// <returns>True of the objects match.</returns>
-		public override bool Equals(Object obj)
+		public override bool Equals(object obj)
 		{
 			TimeSpan val = obj as TimeSpan;
 			

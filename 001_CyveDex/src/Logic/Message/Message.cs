@@ -32,7 +32,7 @@ namespace CyveDex.Logic.Message
 		/// <summary>
 		/// The message timestamp.
 		/// </summary>
-		private DateTime timestamp;
+		private System.DateTime timestamp;
 
 		/// <summary>
 		/// The message text.
@@ -70,7 +70,7 @@ namespace CyveDex.Logic.Message
 		/// <summary>
 		/// The message timestamp. This will be in local time.
 		/// </summary>
-		public DateTime Timestamp
+		public System.DateTime Timestamp
 		{
 			get
 			{
@@ -90,7 +90,7 @@ namespace CyveDex.Logic.Message
 			this.source = source;
 			this.priority = priority;
 			// The timestamp is local time taken when the message is built.
-			this.timestamp = DateTime.Now;
+			this.timestamp = System.DateTime.Now;
 		}
 
 		/// <summary>
@@ -100,7 +100,7 @@ namespace CyveDex.Logic.Message
 		/// <param name="text">Message text.</param>
 		/// <param name="source">The message source.</param>
 		/// <param name="priority">The message priority.</param>
-		public Message(DateTime timestamp, String text, String source, PriorityCode priority)
+		public Message(System.DateTime timestamp, String text, String source, PriorityCode priority)
 		{
 			this.text = text;
 			this.source = source;
@@ -121,7 +121,7 @@ namespace CyveDex.Logic.Message
 			// The int is cast without a range check, so numbers outside the defined PriorityCode
 			// members are kept as they are.
 			this.priority = (PriorityCode) priority;
-			this.timestamp = DateTime.Now;
+			this.timestamp = System.DateTime.Now;
 		}
 
 		/// <summary>
@@ -131,7 +131,7 @@ namespace CyveDex.Logic.Message
 		/// <param name="text">Message text.</param>
 		/// <param name="source">The message source.</param>
 		/// <param name="priority">The message priority.</param>
-		public Message(DateTime timestamp, String text, String source, int priority)
+		public Message(System.DateTime timestamp, String text, String source, int priority)
 		{
 			this.text = text;
 			this.source = source;
@@ -228,7 +228,7 @@ namespace CyveDex.Logic.Message
 		/// </summary>
 		/// <param name="obj">The object to compare with.</param>
 		/// <returns>True of the objects match.</returns>
-		public override bool Equals(Object obj)
+		public override bool Equals(object obj)
 		{
 			Message val = obj as Message;
 
@@ -269,7 +269,7 @@ namespace CyveDex.Logic.Message
 		/// </summary>
 		/// <param name="obj">Who's worth are we comparing this with.</param>
 		/// <returns>0 if obj is this same instance, otherwise 1.</returns>
-		public override int CompareTo(Object obj)
+		public override int CompareTo(object obj)
 		{
 			// Any obj that is not a Fault gives null here, so the result is 0 only when this
 			// message is itself that same Fault instance.
