@@ -184,6 +184,11 @@ namespace CyveDex.Values {
 				return "False";
 			return "True";
 		}
+
+		public override string ToString(string format, IFormatProvider formatProvider) {
+
+			return ToString();
+		}
 		
 		public bool ToBoolean() {
 

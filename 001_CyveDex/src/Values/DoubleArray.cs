@@ -273,7 +273,7 @@ namespace CyveDex.Values
 		/// <returns>A string representation of the value of this instance, as specified by provider.</returns>
 		public string ToString(IFormatProvider provider)
 		{
-			return System.Convert.ToString(val, provider);
+			return ToString(null, provider);
 		}
 
 		/// <summary>

@@ -191,7 +191,7 @@ namespace CyveDex.Values
 
 		public string ToString(System.IFormatProvider provider)
 		{
-			return System.Convert.ToString(val,provider);
+			return ToString(null,provider);
 		}
 
 		public ushort ToUInt16(System.IFormatProvider provider)

@@ -36,8 +36,8 @@ namespace CyveDex.Values
 
 			if (s != null)
 			{
-				// Parsing follows DateTime rules, so the string must read as a date or time of
-				// day, not as a span such as "1.02:03:04".
+				// Parsing follows System.TimeSpan rules, so "1.02:03:04" reads as a day and two
+				// hours, three minutes and four seconds.
 				return new TimeSpan(s);
 			}
 			else
@@ -105,14 +105,10 @@ namespace CyveDex.Values
 		/// <summary>
 		/// Creates an instance with the given value.
 		/// </summary>
-		/// <param name="value">A string that can be converted via DateTime.Parse.</param>
+		/// <param name="value">A string that can be converted via System.TimeSpan.Parse.</param>
 		public TimeSpan(string value)
 		{
-			// A time-only string gets today's date, so the span is measured from DateTime.MinValue
-			// and covers the whole date plus the time, not just the time of day.
-			System.DateTime dt = System.Convert.ToDateTime(value, DateTimeFormatInfo.CurrentInfo);
-
-			val = dt - System.DateTime.MinValue;
+			val = System.TimeSpan.Parse(value, CultureInfo.CurrentCulture);
 		}
 
 		/// <summary>

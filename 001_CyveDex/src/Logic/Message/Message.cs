@@ -271,9 +271,7 @@ namespace CyveDex.Logic.Message
 		/// <returns>0 if obj is this same instance, otherwise 1.</returns>
 		public override int CompareTo(object obj)
 		{
-			// Any obj that is not a Fault gives null here, so the result is 0 only when this
-			// message is itself that same Fault instance.
-			Fault objMsg = obj as Fault;
+			Message objMsg = obj as Message;
 
 			if (!ReferenceEquals(this, objMsg))
 			{
