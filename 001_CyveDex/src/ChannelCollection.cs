@@ -495,7 +495,7 @@ namespace CyveDex {
 		/// <param name="array">Destination array.</param>
 		/// <param name="index">Index in the destination array to start at.</param>
 		public void CopyTo(Channels.Channel[] array, int index) {
-			base.CopyTo(array, index);
+			this.Values.CopyTo(array, index);
 		}
 		
 		/// <summary>

@@ -28,9 +28,9 @@ namespace CyveDex
 		/// <param name="collection">The collection.</param>
 		public Collection(string name, ChannelCollection collection) : base(name)
 		{
-			// This constructor does not hook ChildrenOnObjectSearch onto the collection; only the
-			// deserialization path does.
 			objChildren = collection;
+			if (objChildren != null)
+				objChildren.ObjectSearch += new ObjectSearchEventHandler(ChildrenOnObjectSearch);
 		}
 		
 		/// <summary>Serialization support.</summary>
@@ -96,6 +96,13 @@ namespace CyveDex
 			// nothing.
 			if (objChildren != null) 
 				objChildren.Connect();
+		}
+
+		/// <summary>Performs a Connect2 on the children (if any), after every object has had its Connect.</summary>
+		public override void Connect2() 
+		{
+			if (objChildren != null) 
+				objChildren.Connect2();
 		}
 
 		/// <summary>Called by CyveDex when the run mode is stopped, and is used to disconnect any communications that the object needs.  Note.  If this is a 

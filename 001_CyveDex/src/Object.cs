@@ -238,8 +238,7 @@ namespace CyveDex {
 	/// CyveDex objects that are containers always use this routine to perform searches.</remarks>
 	public virtual object SearchObject(string objectName)
 	{
-		// The base version never looks locally and defers at once to whoever handles ObjectSearch.
-		return OnObjectSearch(objectName);
+		return ChildrenOnObjectSearch(objectName);
 	}
 
 	/// <summary>For use by the children of a collection class.</summary>

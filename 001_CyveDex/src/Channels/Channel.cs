@@ -44,7 +44,7 @@ namespace CyveDex.Channels
 		private static PropertyChangedEventArgs lowColorPropertyChangedEventArgs = new PropertyChangedEventArgs("LowColor");
 		private static PropertyChangedEventArgs highColorPropertyChangedEventArgs = new PropertyChangedEventArgs("HighColor");
 		private static PropertyChangedEventArgs highHighColorPropertyChangedEventArgs = new PropertyChangedEventArgs("HighHighColor");
-		private static PropertyChangedEventArgs colorPropertyChangedEventArgs = new PropertyChangedEventArgs("ThresholdColor");
+		private static PropertyChangedEventArgs colorPropertyChangedEventArgs = new PropertyChangedEventArgs("Color");
 #endregion PropertyChangedEventArgs
 
 		#region Channel values
@@ -313,8 +313,8 @@ namespace CyveDex.Channels
 			}
 		}
 
-		/// <summary>Gets a channels ThresholdColor PropertyChangedEventArgs to be used in the channels OnPropertyChanged member for registration of
-		/// changes in the  channels ThresholdColor.</summary>
+		/// <summary>Gets a channels Color PropertyChangedEventArgs to be used in the channels OnPropertyChanged member for registration of
+		/// changes in the  channels Color.</summary>
 	    public static PropertyChangedEventArgs ColorPropertyChangedEventArgs
 		{
 			get
@@ -538,9 +538,9 @@ namespace CyveDex.Channels
 		/// <param name="timeStamp">Time of log</param>
 		protected void OnLogValueChanged(CyveDex.Values.Value logValue, System.DateTime timeStamp) 
 		{
-			// Wraps the given Value in a new Integer, whatever its own type.
+			// The Value is logged as it is, keeping its own type.
 			if (this.logValueChangedHandler != null)
-				this.logValueChangedHandler(this, new LogValue(new Integer(logValue), timeStamp));
+				this.logValueChangedHandler(this, new LogValue(logValue, timeStamp));
 		}
 		/// <summary>Invokes any LogValueChanged event delegate.</summary>
 		/// <param name="logValue">Value of the log</param>

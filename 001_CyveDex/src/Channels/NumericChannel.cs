@@ -242,9 +242,10 @@ namespace CyveDex.Channels
 			min = System.Convert.ToDouble(GetPropertyValue("Minimum", propertyNode));
 			max = System.Convert.ToDouble(GetPropertyValue("Maximum", propertyNode));
 			format = GetPropertyValue("Format", propertyNode);
-			// Unlike the DecimalDigits setter, this does not update info.NumberDecimalDigits and
+			// Like the DecimalDigits setter, this keeps info.NumberDecimalDigits in step, but
 			// raises no change notification.
 			decimalDigits = System.Convert.ToInt32(GetPropertyValue("DecimalDigits", propertyNode));
+			info.NumberDecimalDigits = decimalDigits;
 		}
 
 		/// <summary>

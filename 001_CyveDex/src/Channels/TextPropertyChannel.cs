@@ -158,8 +158,8 @@ namespace CyveDex.Channels
                         // no longer holds a reference to this channel.
                         linkChannel.PropertyChanged -= new PropertyChangedEventHandler(this.OnPropertyChanged);
                     }
-                    this.Value = CyveDex.Values.Values.NotConnected;
                     linkChannel = null;
+                    this.Value = CyveDex.Values.Values.NotConnected;
                     connected = false;
 				}
 			}
