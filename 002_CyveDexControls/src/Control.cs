@@ -1424,6 +1424,7 @@ namespace CyveDex.Controls
                     shape.AddLine(Rect.Right - cornerRadius, Rect.Bottom, Rect.Left + cornerRadius, Rect.Bottom);
                     shape.AddArc(Rect.Left, Rect.Bottom - Diameter, Diameter, Diameter, 90, 90);
                     shape.AddLine(Rect.Left, Rect.Bottom - cornerRadius, Rect.Left, Rect.Top + cornerRadius);
+                    shape.CloseFigure();
                 }
             }
 

@@ -378,8 +378,7 @@ namespace CyveDex.Controls
 		}
 		public void ResetThresholds()
 		{
-			// Unlike the setter, this replaces the collection without hooking the child events.
-			this.thresholds = new ThresholdCollection();
+			Thresholds = new ThresholdCollection();
 		}
 
 		/// <summary>
@@ -1643,12 +1642,11 @@ namespace CyveDex.Controls
 					case ScaleOrientations.Horizontal:
 						if (!anticlockwise)
 						{
-							// The horizontal result uses fixed 5% end margins and ignores Ratio.
-							retVal = 0.05 + (0.9*valueFraction);
+							retVal = Ratio + ((1-(2*Ratio))*valueFraction);
 						}
 						else
 						{
-							retVal = 0.95 - (0.9*valueFraction);
+							retVal = 1-Ratio - ((1-(2*Ratio))*valueFraction);
 						}
 						break;
 				}
