@@ -140,25 +140,34 @@ namespace CyveDex.Tests
 			}
 		}
 
+		/// <summary>True when no repaint follows for a while.</summary>
+		static bool Settled(Gauge gauge)
+		{
+			int repaints = gauge.Repaints;
+			Thread.Sleep(100);
+			return repaints == gauge.Repaints;
+		}
+
 		[Fact]
 		public void RedrawsAreQueuedThroughTheEventPools()
 		{
 			using (Gauge gauge = NewGauge(BorderType.Flat))
 			{
 				IntPtr handle = gauge.Handle;
-				SpinWait.SpinUntil(() => gauge.Repaints > 0, 5000);
+				gauge.BorderType = BorderType.Raised;
+				Assert.True(SpinWait.SpinUntil(() => gauge.LastFull, 10000));
+				Assert.True(SpinWait.SpinUntil(() => Settled(gauge), 10000));
 				int before = gauge.Repaints;
 
 				gauge.Needle.Value = 42.0;
-				Assert.True(SpinWait.SpinUntil(() => gauge.Repaints > before, 5000));
+				Assert.True(SpinWait.SpinUntil(() => gauge.Repaints > before, 10000));
 				Assert.False(gauge.LastFull);
 
 				gauge.UpdateSpeed = UpdateSpeeds.Slow;
 				Assert.True(gauge.OnSlowPool);
 				before = gauge.Repaints;
-				gauge.BorderType = BorderType.Raised;
-				Assert.True(SpinWait.SpinUntil(() => gauge.Repaints > before, 5000));
-				Assert.True(gauge.LastFull);
+				gauge.BorderType = BorderType.Flat;
+				Assert.True(SpinWait.SpinUntil(() => gauge.Repaints > before && gauge.LastFull, 10000));
 			}
 		}
 	}

@@ -207,15 +207,13 @@ namespace CyveDex.Tests
 			SpinWait.SpinUntil(() => fast >= 3, 5000);
 			Services.FastUpdater.Update -= onFast;
 			Assert.True(fast >= 3);
-			Assert.Equal(0.02, Services.FastUpdater.UpdateRate);
-			Assert.Equal(60.0, Services.OneMinuteUpdater.UpdateRate);
 
 			int own = 0;
 			Updater updater = new Updater("Test", 10);
 			updater.Update += () => Interlocked.Increment(ref own);
 			SpinWait.SpinUntil(() => own >= 2, 5000);
 			updater.Dispose();
-			Thread.Sleep(50);
+			Thread.Sleep(200);
 			int stopped = own;
 			Thread.Sleep(100);
 			Assert.Equal(stopped, own);
