@@ -1,10 +1,7 @@
 using System;
-using System.ComponentModel;
-using System.ComponentModel.Design.Serialization;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
-using CyveDex.Channels;
 using CyveDex.Controls;
 using Xunit;
 using Control = CyveDex.Controls.Control;
