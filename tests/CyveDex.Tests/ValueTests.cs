@@ -65,6 +65,13 @@ namespace CyveDex.Tests
 		}
 
 		[Fact]
+		public void PlainValuesCannotBeCompared()
+		{
+			NotImplementedException error = Assert.Throws<NotImplementedException>(() => new Value() > new Value());
+			Assert.Equal("CompareTo must be overridden by a class derived from Value.", error.Message);
+		}
+
+		[Fact]
 		public void ConvertersTurnTextIntoValuesAndBack()
 		{
 			CultureInfo culture = CultureInfo.CurrentCulture;
