@@ -38,8 +38,10 @@ namespace CyveDex {
 			}
 			
 			catch (System.FormatException) {
-				// Only a FormatException is caught. A number too large for a double still throws
-				// an OverflowException to the caller.
+				return double.NaN;
+			}
+			catch (System.OverflowException) {
+				// A number too large for a double is no number either.
 				return double.NaN;
 			}
 			

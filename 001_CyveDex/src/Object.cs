@@ -160,10 +160,11 @@ namespace CyveDex {
 	/// <param name="propertyName">Name of the property that will/has been changed.</param>
 	protected virtual void OnPropertyChanged(string propertyName) 
 	{
-		// The handler field is read twice, so an unsubscribe on another thread between the check
-		// and the call could leave it null.
-		if (propertyChangedHandler != null)
-			propertyChangedHandler(this, new PropertyChangedEventArgs(propertyName));
+		// The handler is read once, so an unsubscribe on another thread between the check and
+		// the call cannot leave it null.
+		PropertyChangedEventHandler handler = propertyChangedHandler;
+		if (handler != null)
+			handler(this, new PropertyChangedEventArgs(propertyName));
 	}
 
     /// <summary>OnPropertyChanged</summary>
@@ -171,8 +172,9 @@ namespace CyveDex {
 	/// <param name="eventArgs">The eventArgs to use for the fire.</param>
 	protected virtual void OnPropertyChanged(PropertyChangedEventArgs eventArgs) 
 	{
-		if (propertyChangedHandler != null)
-			propertyChangedHandler(this, eventArgs);
+		PropertyChangedEventHandler handler = propertyChangedHandler;
+		if (handler != null)
+			handler(this, eventArgs);
 	}
 
 	/// <summary>Connect the object.</summary>

@@ -46,8 +46,9 @@ namespace CyveDex
 			int updateRateLocal=updateRate;
 			while(!stopThread){
 				try{
-					if (updateHandler!=null)
-						updateHandler();
+					UpdateEventHandler handler=updateHandler;
+					if (handler!=null)
+						handler();
 				}catch(Exception e){
 					Trace.WriteLineIf(traceSwitch.TraceError, e.Message+": "+e.StackTrace, Thread.CurrentThread.Name);
 				}

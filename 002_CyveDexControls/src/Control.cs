@@ -84,6 +84,7 @@ namespace CyveDex.Controls
 
 // dispose of any resources in use
                 backBrush.Dispose();
+                toolTip.Dispose();
 
                 if(components != null)
                 {
@@ -699,7 +700,7 @@ namespace CyveDex.Controls
         {
             Region region;
             bool requeue = false;
-            Graphics g;
+            Graphics g = null;
             
             lock( queueLock )
             {
@@ -731,6 +732,7 @@ namespace CyveDex.Controls
             // been emptied, so this pass's invalidations are dropped.
             if( this.IsHandleCreated == false )
             {
+                region.Dispose();
                 return;
             }
 
@@ -755,7 +757,6 @@ namespace CyveDex.Controls
                         needFullRedraw = false;
 
                         g.Flush();
-                        g.Dispose();
                     }
                     catch( Exception exp ) 
                     {
@@ -764,8 +765,18 @@ namespace CyveDex.Controls
                         requeue = true;
                         Trace.WriteLine(exp.Message, "UpdateProc exception");
                    }
+                    finally
+                    {
+                        // The Graphics is released on the error path too.
+                        if( g != null )
+                        {
+                            g.Dispose();
+                        }
+                    }
                 }
             } // lock
+            // The Graphics took its own copy of the clip, so this pass's region is done with.
+            region.Dispose();
             if( requeue == true )
             {
                 lock( queueLock )
@@ -1333,6 +1344,7 @@ namespace CyveDex.Controls
 
                     DisplayRegion.Dispose();
                     MainBrush.Dispose();
+                    Path.Dispose();
                 }// block 
                 break;
             } // switch
@@ -1360,6 +1372,7 @@ namespace CyveDex.Controls
             Format.LineAlignment = StringAlignment.Center;
             g.DrawString("Demo", System.Windows.Forms.Control.DefaultFont, Brush, DrawRect, Format);
             Brush.Dispose();
+            Format.Dispose();
         }
         #endregion
 
@@ -1380,8 +1393,14 @@ namespace CyveDex.Controls
         }
         protected override void OnBackColorChanged(EventArgs e)
         {
-            // A new brush is needed because backBrush keeps the colour it was created with.
+            // A new brush is needed because backBrush keeps the colour it was created with; the
+            // old one is released.
+            SolidBrush oldBrush = backBrush;
             backBrush = new SolidBrush(BackColor);
+            if( oldBrush != null )
+            {
+                oldBrush.Dispose();
+            }
             base.OnBackColorChanged (e);
         }
         protected GraphicsPath CalculateShapePath(Rectangle Rect, Shapes Shape)
@@ -1648,18 +1667,18 @@ namespace CyveDex.Controls
         protected override void SetVisibleCore(bool value)
         {
             // Called from a non-UI thread: the change is recorded and applied later by
-            // PerformUpdates. It is recorded only if it would actually change Visible, so setting
-            // the current value again queues nothing.
+            // PerformUpdates. It is recorded only if it would actually change Visible, or replace
+            // a change still pending, so setting the current value again queues nothing.
             if( this.InvokeRequired == true ) 
             { // called from non UI thread, so defer
                 Trace.WriteLineIf(traceSwitch.TraceVerbose, "No Set Visible: " + value, Name);
-                if( value == true && this.Visible == false ) 
+                if( value == true && (this.Visible == false || updates.SetVisible == true) ) 
                 {
                     updates.SetVisible = true;
                     updates.Visible = true;
                     updates.SetNeeded = true;
                 }
-                else if( value == false && this.Visible == true ) 
+                else if( value == false && (this.Visible == true || updates.SetVisible == true) ) 
                 {
                     updates.SetVisible = true;
                     updates.Visible = false;
@@ -1673,7 +1692,10 @@ namespace CyveDex.Controls
             }
             // The control joins the update queue so UpdateProc runs and picks up any deferred
             // visibility change.
-            AddToQueueInternal();
+            lock( queueLock )
+            {
+                AddToQueueInternal();
+            }
         }
     }
 }

@@ -24,8 +24,11 @@ namespace CyveDex.Controls
 			Thread.CurrentThread.IsBackground=true;
 			while(true)
 			{
-				if(UpdateEvent != null)
-					UpdateEvent();
+				// The handlers are read once, so an unsubscribe on another thread cannot leave a
+				// null delegate to call.
+				UpdateEventHandler handler = UpdateEvent;
+				if(handler != null)
+					handler();
 				// UpdateRate is read on every pass, so a change takes effect after the current
 				// sleep.
 				Thread.Sleep((int) this.UpdateRate);

@@ -166,7 +166,9 @@ namespace CyveDex.Controls
 				{
 					this.value = value;
 
-					Value val = value as CyveDex.Values.Double;
+					// A Value, such as an Integer reading or the NotConnected marker, is passed on
+					// as it is; other objects are converted to a Double.
+					Value val = value as Value;
 					if ( val == null )
 					{
 						try

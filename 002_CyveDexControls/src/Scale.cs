@@ -778,7 +778,8 @@ namespace CyveDex.Controls
 		private void DrawCircularScale(Graphics g, Font LabelFont, double ratio)
 		{			
 			// If minorMarksDivisions is 0 the division gives infinity, or NaN when
-			// MajorMarksRepeat is also 0, so the loops below depend on these settings.
+			// MajorMarksRepeat is also 0, so the loops below depend on these settings; a step
+			// that is not above zero draws no marks, as stepping by it would never end.
 			float minorStep = Math.Abs((float)majorMarksRepeat/minorMarksDivisions);
 			float iRatio, theta;
 			float major = (float)majorMarksStart;
@@ -828,7 +829,7 @@ namespace CyveDex.Controls
 			// minor steps in iDivisions. When iDivisions reaches 0 a major mark is due, so the
 			// phase of minor marks matches MajorMarksStart. Example: start 20, lower 0, step 5
 			// gives major 0 and iDivisions 4.
-			while(major >= (lower + minorStep))
+			while(minorStep > 0 && major >= (lower + minorStep))
 			{
 				major -= minorStep;
 				iDivisions++;
@@ -845,10 +846,11 @@ namespace CyveDex.Controls
 				string label;
 				SizeF size;
 								
-				// The small margin lets the mark at the maximum be drawn when float steps
-				// accumulate just past upper.
-				upper += VERY_SMALL_FLOAT;								
-				while(major <= upper)
+				// The small margin, relative to the range since a fixed tiny one is lost against a
+				// float upper, lets the mark at the maximum be drawn when float steps accumulate
+				// just past upper.
+				upper += range * 0.0001f;								
+				while(minorStep > 0 && major <= upper)
 				{			
 					iRatio = (major-lower) / range;
 					if (!anticlockwise)
@@ -1019,7 +1021,7 @@ namespace CyveDex.Controls
 			{
 				major = lower;
 			}
-			while(major >= (lower + minorStep))
+			while(minorStep > 0 && major >= (lower + minorStep))
 			{
 				major -= minorStep;
 				iDivisions++;
@@ -1033,7 +1035,7 @@ namespace CyveDex.Controls
 				Brush labelBrush = new SolidBrush(color);
 				
 				upper += VERY_SMALL_DOUBLE;								
-				while(major <= upper)
+				while(minorStep > 0 && major <= upper)
 				{			
 					rangeRatio = (major-lower) / range;									
 					if (anticlockwise)
@@ -1179,7 +1181,7 @@ namespace CyveDex.Controls
 			{
 				major = lower;
 			}
-			while(major >= (lower + minorStep))
+			while(minorStep > 0 && major >= (lower + minorStep))
 			{
 				major-= minorStep;
 				iDivisions++;
@@ -1193,7 +1195,7 @@ namespace CyveDex.Controls
 				int iLabel = 0;
 				Brush labelBrush = new SolidBrush(color);
 				upper += VERY_SMALL_DOUBLE;								
-				while(major <= upper)
+				while(minorStep > 0 && major <= upper)
 				{															
 					rangeRatio = (major-lower) / range;									
 					if (anticlockwise)

@@ -439,7 +439,9 @@ namespace CyveDex.Controls
 				// here.
 				if(value!=List[Index])
 				{
-					List[Index]=value;
+					// Removing and inserting unhooks the old item and hooks the new one.
+					List.RemoveAt(Index);
+					List.Insert(Index, value);
 					SortItem(Index);
 				}
 			}

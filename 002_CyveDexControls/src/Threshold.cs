@@ -89,11 +89,11 @@ namespace CyveDex.Controls
 		}
 
 		/// <summary>
-		/// Unlike the setter, this raises no PropertyChanged.
+		/// Goes through the setter, so a change raises PropertyChanged.
 		/// </summary>
 		public void ResetMarkColor()
 		{
-			color=Color.Red;
+			MarkColor=Color.Red;
 		}
 
 		[DefaultValue(true)]
@@ -197,13 +197,12 @@ namespace CyveDex.Controls
 			if (!enabled) return;	
 			
 			double FractionalValue;
-			SolidBrush myMarkBrush = new SolidBrush(color);
-			Pen myMarkPen = new Pen(color, 3f);
 
 			FractionalValue = objScale.ValueToPosition(value, Orientation, Ratio);
-			// This early return skips the Dispose calls below.
 			if (FractionalValue<0)
 				return;
+			SolidBrush myMarkBrush = new SolidBrush(color);
+			Pen myMarkPen = new Pen(color, 3f);
 			SetUpScaling(DrawRect);
 			switch (Orientation)
 			{

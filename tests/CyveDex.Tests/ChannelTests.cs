@@ -243,6 +243,9 @@ namespace CyveDex.Tests
 			copy.SetProperties(empty.DocumentElement);
 			Assert.Null(copy.TrueText);
 			Assert.Null(copy.Description);
+			NumericChannel numeric = new NumericChannel();
+			numeric.SetProperties(empty.DocumentElement);
+			Assert.Equal("", Exchange(numeric)["Units"].InnerText);
 		}
 	}
 }

@@ -24,6 +24,13 @@ namespace CyveDex.Tests
 
 			public bool OnSlowPool { get { return pool == slowPool; } }
 
+			/// <summary>Sets Visible as .NET Framework's setter does, always through SetVisibleCore; Mono's setter skips a
+			/// value equal to the current one, even while another change is still pending.</summary>
+			public void SetVisible(bool value)
+			{
+				SetVisibleCore(value);
+			}
+
 			public override void Repaint(bool FullRedraw, Graphics g)
 			{
 				base.Repaint(FullRedraw, g);
@@ -143,6 +150,31 @@ namespace CyveDex.Tests
 			int repaints = gauge.Repaints;
 			Thread.Sleep(100);
 			return repaints == gauge.Repaints;
+		}
+
+		/// <summary>Pumps the UI thread's messages, so deferred changes reach it, until the condition holds or the time is up.</summary>
+		static bool Pump(Func<bool> condition, int milliseconds)
+		{
+			return SpinWait.SpinUntil(() => { Application.DoEvents(); return condition(); }, milliseconds);
+		}
+
+		[Fact]
+		public void VisibleSetOnAnotherThreadIsAppliedLaterAndTheLastRequestWins()
+		{
+			using (Gauge gauge = NewGauge(BorderType.Flat))
+			{
+				IntPtr handle = gauge.Handle;
+				gauge.Visible = false;
+				Thread worker = new Thread(() => { gauge.SetVisible(true); gauge.SetVisible(false); });
+				worker.Start();
+				worker.Join();
+				Assert.False(Pump(() => gauge.Visible, 1000));
+
+				worker = new Thread(() => gauge.SetVisible(true));
+				worker.Start();
+				worker.Join();
+				Assert.True(Pump(() => gauge.Visible, 10000));
+			}
 		}
 
 		[Fact]

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Drawing;
+using System.Threading.Tasks;
 using CyveDex.Channels;
 using CyveDex.Controls;
 using Xunit;
@@ -51,6 +52,19 @@ namespace CyveDex.Tests
 				Rectangle ink = Ink(scale, orientation, Color.Blue, out count);
 				Assert.True(count > 50, orientation.ToString());
 				Assert.True(Rectangle.Inflate(Area, 1, 1).Contains(ink), orientation + " " + ink);
+			}
+		}
+
+		[Fact]
+		public async Task AScaleWithNoMarkStepStillDraws()
+		{
+			Scale scale = new Scale { LabelsEnabled = false, Color = Color.Blue, MajorMarksRepeat = 0 };
+			foreach (ScaleOrientations orientation in Enum.GetValues(typeof(ScaleOrientations)))
+			{
+				int count = 0;
+				Task drawing = Task.Run(() => Ink(scale, orientation, Color.Blue, out count));
+				Assert.Same(drawing, await Task.WhenAny(drawing, Task.Delay(10000)));
+				Assert.True(count > 50, orientation.ToString());
 			}
 		}
 
@@ -125,6 +139,14 @@ namespace CyveDex.Tests
 				values.Add(t.Value);
 			Assert.Equal(new[] { 50.0, 50.0, 70.0, 90.0 }, values);
 			Assert.Equal(Color.Green, thresholds[1].MarkColor);
+
+			Threshold old = thresholds[3], replacement = new Threshold(95);
+			thresholds[3] = replacement;
+			List<object> senders = new List<object>();
+			thresholds.PropertyChanged += (sender, e) => senders.Add(sender);
+			old.MarkColor = Color.Blue;
+			replacement.MarkColor = Color.Blue;
+			Assert.Equal(new object[] { replacement }, senders);
 		}
 
 		[Fact]
@@ -187,6 +209,7 @@ namespace CyveDex.Tests
 			Assert.Null(needle.SourceChannel);
 			Assert.Null(needle.DestinationChannel);
 			Assert.Same(CyveDex.Values.Values.NotConnected, needle.Value);
+			Assert.Same(CyveDex.Values.Values.NotConnected, setpoint.Value);
 		}
 
 		[Fact]

@@ -135,16 +135,28 @@ namespace CyveDex.Tests
 			Server server = new Server();
 			NumericPropertyChannel noChannel = new NumericPropertyChannel { ChannelName = "Nope", PropertyName = "Maximum" };
 			NumericPropertyChannel noProperty = new NumericPropertyChannel { ChannelName = "Pump", PropertyName = "Nope" };
+			BooleanPropertyChannel noFlag = new BooleanPropertyChannel { ChannelName = "Pump", PropertyName = "Nope" };
+			TextPropertyChannel noText = new TextPropertyChannel { ChannelName = "Pump", PropertyName = "Nope" };
+			PropertyLink noSource = new PropertyLink { SourceChannelName = "Pump" };
 			server.Children.Add("Pump", Numeric("Pump", 40));
 			server.Children.Add("NoChannel", noChannel);
 			server.Children.Add("NoProperty", noProperty);
+			server.Children.Add("NoFlag", noFlag);
+			server.Children.Add("NoText", noText);
+			server.Children.Add("NoSource", noSource);
 			noChannel.Value = new CyveDex.Values.Double(3);
 			noProperty.Value = new CyveDex.Values.Double(3);
+			noSource.Value = new CyveDex.Values.Double(3);
 
 			server.Connect();
+			noFlag.Value = Values.Values.True;
+			noText.Value = new Text("Fan");
 
 			Assert.Same(Values.Values.NotConnected, noChannel.Value);
 			Assert.Equal(3.0, noProperty.Value.ToDouble());
+			Assert.Same(Values.Values.True, noFlag.Value);
+			Assert.Equal("Fan", noText.Value.ToString());
+			Assert.Equal(3.0, noSource.Value.ToDouble());
 		}
 
 		[Fact]
@@ -176,6 +188,7 @@ namespace CyveDex.Tests
 			NumericThresholdChannel speed = new NumericThresholdChannel { Units = "rpm", DecimalDigits = 3, Maximum = 3000, High = 2500, HighColor = Color.Orange };
 			speed.Description = "Shaft";
 			VariableChannel setpoint = new VariableChannel { Value = new CyveDex.Values.Double(1200) };
+			server.Children.Add("Count", new VariableChannel { Value = new Integer(255) });
 			server.Children.Add("Speed", speed);
 			server.Children.Add("Setpoint", setpoint);
 			server.Children.Add("Label", new TextPropertyChannel { ChannelName = "Parent.Speed", PropertyName = "Description" });
@@ -190,10 +203,11 @@ namespace CyveDex.Tests
 
 			NumericThresholdChannel speedCopy = (NumericThresholdChannel)restored.FindObject("Speed");
 			Assert.Equal("Server", restored.Name);
-			Assert.Equal(new[] { "Label", "Running", "Setpoint", "Speed" }, restored.Children.GetNames());
+			Assert.Equal(new[] { "Count", "Label", "Running", "Setpoint", "Speed" }, restored.Children.GetNames());
 			Assert.Equal(new object[] { "Shaft", "rpm", 3, 3000.0, 2500.0, Color.Orange },
 				new object[] { speedCopy.Description, speedCopy.Units, speedCopy.DecimalDigits, speedCopy.Maximum, speedCopy.High, speedCopy.HighColor });
 			Assert.Equal(1200.0, ((VariableChannel)restored.FindObject("Setpoint")).Value.ToDouble());
+			Assert.Equal("FF", ((VariableChannel)restored.FindObject("Count")).Value.ToString("X", null));
 			Assert.Equal("Yes", ((BooleanChannel)restored.FindObject("Running")).TrueText);
 			Assert.Equal("Shaft", ((TextPropertyChannel)restored.FindObject("Label")).Value.ToString());
 		}

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
+using System.Threading;
 using CyveDex.Channels;
 using CyveDex.Logic.Message;
 using CyveDex.Values;
@@ -62,6 +64,43 @@ namespace CyveDex.Tests
 			Assert.Equal(0.0, new Integer("pump").ToDouble());
 			Assert.False(System.Convert.ToBoolean(Values.Values.NotConnected));
 			Assert.Throws<DivideByZeroException>(() => new Integer(1).Divide(new Integer(0)));
+			Assert.Same(Values.Values.OutOfRange, new Integer(int.MaxValue).Add(new CyveDex.Values.Double(1)));
+			Assert.Same(Values.Values.OutOfRange, new Integer(1).Divide(new CyveDex.Values.Double(0)));
+		}
+
+		[Fact]
+		public void ValuesHoldingTheSameContentAreEqual()
+		{
+			DoubleArray doubles = new DoubleArray(new[] { 1.5, 2.5 });
+			Int16Array shorts = new Int16Array(new short[] { 3, -4 });
+
+			Assert.True(new CyveDex.Values.Double(2.5) == new CyveDex.Values.Double(2.5));
+			Assert.False(new CyveDex.Values.Double(2.5) != new CyveDex.Values.Double(2.5));
+			Assert.True(new Integer(7) == new Integer(7));
+			Assert.False(new Integer(7) != new Integer(7));
+			Assert.Contains(new DoubleArray(new[] { 1.5, 2.5 }), new HashSet<DoubleArray> { doubles });
+			Assert.Equal(new DoubleArray("pump").GetHashCode(), new DoubleArray("pump").GetHashCode());
+			Assert.Equal(0, shorts.CompareTo(new Int16Array(new short[] { 3, -4 })));
+			Assert.True(shorts.CompareTo(new Int16Array(new short[] { 3, 5 })) < 0);
+			Assert.True(new Int16Array(new short[] { 3, 5 }).CompareTo(shorts) > 0);
+			Assert.Equal(1.5, System.Convert.ToDouble(doubles));
+			Assert.False(Values.Values.True == new Value());
+			Assert.False((Value)new CyveDex.Values.Double(1) == new Value());
+		}
+
+		[Fact]
+		public void TextReadsNumbersWithTheGivenProvider()
+		{
+			CultureInfo current = Thread.CurrentThread.CurrentCulture;
+			try
+			{
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				Assert.Equal(1.5, System.Convert.ToDouble(new Text("1.5"), Invariant));
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = current;
+			}
 		}
 
 		[Fact]
@@ -86,6 +125,7 @@ namespace CyveDex.Tests
 			{
 				TypeConverter converter = TypeDescriptor.GetConverter(values[i]);
 				Assert.Equal(texts[i], converter.ConvertTo(null, culture, values[i], typeof(string)));
+				Assert.Equal(texts[i], converter.ConvertTo(values[i], typeof(string)));
 				Assert.Equal("Type Mismatch", converter.ConvertTo(null, culture, values[i], typeof(int)));
 			}
 			Assert.Equal(42.0, ((Value)TypeDescriptor.GetConverter(typeof(Integer)).ConvertFrom("42")).ToDouble());
@@ -94,7 +134,6 @@ namespace CyveDex.Tests
 			Assert.Equal(90.0, ((Value)TypeDescriptor.GetConverter(typeof(CyveDex.Values.TimeSpan)).ConvertFrom("00:01:30")).ToDouble());
 			Assert.Equal(values[7].ToString(), TypeDescriptor.GetConverter(typeof(CyveDex.Values.DateTime)).ConvertFrom(texts[7]).ToString());
 			Assert.True(((CyveDex.Values.Boolean)TypeDescriptor.GetConverter(typeof(CyveDex.Values.Boolean)).ConvertFrom("true")).ToBoolean());
-			Assert.Throws<ArgumentNullException>(() => TypeDescriptor.GetConverter(typeof(Integer)).ConvertTo(null, null, values[0], typeof(string)));
 			Assert.Equal("null", TypeDescriptor.GetConverter(typeof(Integer)).ConvertTo(null, culture, null, typeof(string)));
 		}
 
@@ -128,17 +167,22 @@ namespace CyveDex.Tests
 			Assert.Equal(time.ToString() + " Information : Pump - Started", message.ToString());
 			Assert.Equal("08:30 40 Pump Started", message.ToString("HH:mm", Invariant));
 			Assert.Equal("Warning. E12. Pump P1", fault.ToString());
+			Assert.True(fault.Equals(new Fault(time, "E12", "P1", "Overheat", "Pump", PriorityCode.Warning)));
+			Assert.False(fault.Equals(new Fault(time, "E13", "P1", "Overheat", "Pump", PriorityCode.Warning)));
 			Assert.Equal("08:30 E12 70 Pump . P1 - Overheat", fault.ToString("HH:mm", Invariant));
 			Assert.Equal("Error", new Fault("", "", "", "", PriorityCode.Error).ToString());
 		}
 
 		[Fact]
-		public void MessageComparesEqualOnlyToItself()
+		public void MessagesSortByTime()
 		{
-			Message message = new Message("Started", "Pump", PriorityCode.Information);
+			System.DateTime time = new System.DateTime(2026, 12, 14, 8, 30, 15);
+			Message message = new Message(time, "Started", "Pump", PriorityCode.Information);
+			Message later = new Message(time.AddSeconds(1), "Started", "Pump", PriorityCode.Information);
 
 			Assert.Equal(0, message.CompareTo(message));
-			Assert.Equal(1, message.CompareTo(new Message("Started", "Pump", PriorityCode.Information)));
+			Assert.True(message.CompareTo(later) < 0);
+			Assert.True(later.CompareTo(message) > 0);
 		}
 
 		[Fact]

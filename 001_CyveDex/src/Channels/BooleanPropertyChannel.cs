@@ -92,10 +92,11 @@ namespace CyveDex.Channels {
 			
 			base.Connect();
 			lock (this) {
-				// The earlier handler is removed before linking again, so repeated Connect calls
-				// do not stack subscriptions.
+				// The earlier handler and link are dropped before linking again, so repeated
+				// Connect calls do not stack subscriptions or keep a stale link.
 				if (linkChannel != null)
 					linkChannel.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
+				linkChannel = null;
 				if (!string.IsNullOrEmpty(channelName)) {
 					linkChannel = OnObjectSearch(channelName) as Object;
 					if (linkChannel != null) {
@@ -126,16 +127,17 @@ namespace CyveDex.Channels {
 		}
 		
 		private void UpdateValue() {
-			// This guard lets the method run safely after Disconnect has cleared the link.
-			if (linkChannel == null)
+			// The link is read once, so this runs safely when Disconnect clears it meanwhile.
+			Object link = linkChannel;
+			if (link == null)
 				return;
 			
-			Type t = linkChannel.GetType();
+			Type t = link.GetType();
 			PropertyInfo p = t.GetProperty (propertyName);
 			if (p == null)
 				return;
 			
-			object v = p.GetValue (linkChannel, null);
+			object v = p.GetValue (link, null);
 			// Convert.ToBoolean treats non-zero numbers as true and accepts "True" or "False"
 			// text. Other text throws, and null gives false.
 			base.Value =  new Values.Boolean(System.Convert.ToBoolean(v));
@@ -154,22 +156,18 @@ namespace CyveDex.Channels {
 				return base.Value;
 			}
 			set {
-				// Only Boolean values are written back to the source property. Status texts are
-				// stored locally only.
-				if (linkChannel != null) {
+				// Only Boolean values are written back to the source property, when it exists.
+				// Status texts are stored locally only.
+				Object link = linkChannel;
+				if (link != null) {
 					Values.Boolean b = value as Values.Boolean;
 					if (b != null) {
-						if( linkChannel == null )
-							return;
-
-						Type t = linkChannel.GetType();
+						Type t = link.GetType();
 
 						PropertyInfo p = t.GetProperty (propertyName);
-						if( p == null ){
-							return;
+						if( p != null ){
+							p.SetValue (link, b.ToBoolean(), null);
 						}
-
-						p.SetValue (linkChannel, b.ToBoolean(), null);
 					}
 				}
 				// This runs even when the write-back is skipped, so the local value always follows

@@ -213,13 +213,14 @@ namespace CyveDex.Channels
 			}
 
 			base.GetProperties(xmlWriter);
-			xmlWriter.WriteElementString("Units", units.ToString());
+			// A null Units or Format is written as an empty element.
+			xmlWriter.WriteElementString("Units", units);
 			// The numbers are written with the current culture and read back by System.Convert
 			// without a provider, so both sides must use the same culture for the values to
 			// round-trip.
 			xmlWriter.WriteElementString("Minimum", min.ToString());
 			xmlWriter.WriteElementString("Maximum", max.ToString());
-			xmlWriter.WriteElementString("Format", format.ToString());
+			xmlWriter.WriteElementString("Format", format);
 			xmlWriter.WriteElementString("DecimalDigits", decimalDigits.ToString());
 		}
 

@@ -99,6 +99,7 @@ namespace CyveDex.Channels {
 			lock (this) {
 				if (linkChannel != null)
 					linkChannel.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
+				linkChannel = null;
 				// An empty ChannelName leaves the channel unlinked, yet it is still marked as
 				// connected.
 				if (!string.IsNullOrEmpty(channelName)) {
@@ -140,12 +141,16 @@ namespace CyveDex.Channels {
 		
 		private void SetValue() {
 		
-			Type t = linkChannel.GetType();
+			// The link is read once, so a change event racing Disconnect finds it or nothing.
+			Object link = linkChannel;
+			if (link == null)
+				return;
+			Type t = link.GetType();
 			// If the property is missing, the current value is left as it is, with no error.
 			PropertyInfo p = t.GetProperty (propertyName);
 			if (p == null)
 				return;
-			object v = p.GetValue (linkChannel, null);
+			object v = p.GetValue (link, null);
 			base.Value =  new Values.Double(System.Convert.ToDouble(v));
 		}
 		

@@ -153,7 +153,7 @@ namespace CyveDex.Channels {
 		/// Gets or sets the Normal threshold.
 		/// </summary>
 		[Category("Threshold")]
-		[DefaultValue(Double.NegativeInfinity)]
+		[DefaultValue(0.0)]
 		[Description("The Normal threshold value of the channel.  This value is used for displaying threshold markers and warning indicators on display components and generating threshold messages.")]
 		public double Normal {
 			get {

@@ -152,6 +152,7 @@ namespace CyveDex.Channels {
 				if(linkChannel != null)	{
 					linkChannel.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 				}
+				linkChannel = null;
 				if(!String.IsNullOrEmpty(sourceChannelName)) {
 					// Search for link channel
 					linkChannel = OnObjectSearch(sourceChannelName) as Object;
@@ -205,12 +206,16 @@ namespace CyveDex.Channels {
 		}
 
 		private void SetValue() {
-			// Both the source channel and the property name must resolve here; a missing property
-			// gives a null PropertyInfo.
-			PropertyInfo pi = linkChannel.GetType().GetProperty(sourcePropertyName);
+			// The link is read once, so a change event racing Disconnect finds it or nothing. A
+			// missing property gives a null PropertyInfo and leaves the value as it is.
+			Object link = linkChannel;
+			PropertyInfo pi = (link == null) ? null : link.GetType().GetProperty(sourcePropertyName);
+			if(pi == null) {
+				return;
+			}
 			// A property that does not return a Value gives null, which is then passed on as the
 			// value.
-			Value val = pi.GetValue(linkChannel, null) as Value;
+			Value val = pi.GetValue(link, null) as Value;
 			
 			// base.Value is used so the read value is not written back to the source through the
 			// override below.
@@ -240,7 +245,9 @@ namespace CyveDex.Channels {
 					CyveDex.Values.Double val = value as CyveDex.Values.Double;
 					if(val != null) {
 						PropertyInfo pi = linkChannel.GetType().GetProperty(sourcePropertyName);
-						pi.SetValue(linkChannel, val.ToDouble(), null);
+						if(pi != null) {
+							pi.SetValue(linkChannel, val.ToDouble(), null);
+						}
 					}
 				}
 				base.Value = value;

@@ -121,6 +121,7 @@ namespace CyveDex.Channels
                 {
                     linkChannel.PropertyChanged -= new PropertyChangedEventHandler(this.OnPropertyChanged);
                 }
+                linkChannel = null;
                 if (!string.IsNullOrEmpty(channelName))
                 {
                    // Anything found that is not an CyveDex.Object leaves linkChannel null,
@@ -170,15 +171,16 @@ namespace CyveDex.Channels
         /// </summary>
         private void UpdateValue()
         {
-            if (linkChannel == null) return;
+            CyveDex.Object link = linkChannel;
+            if (link == null) return;
 
-            System.Type type = linkChannel.GetType();
+            System.Type type = link.GetType();
             // Reflection finds public instance properties only; a missing name leaves the current
             // value unchanged.
             System.Reflection.PropertyInfo info = type.GetProperty(propertyName);
             if (info == null) return;
 
-            object temp = info.GetValue(linkChannel, null);
+            object temp = info.GetValue(link, null);
             // The property value is mirrored as text, and a null property value becomes an empty
             // string.
             base.Value = new CyveDex.Values.Text(Convert.ToString(temp));
@@ -210,26 +212,27 @@ namespace CyveDex.Channels
 			}
 			set
 			{
-                // Text values are written back to the linked property as strings; if the set is
-                // refused with an ArgumentException, it is traced and the local value is still
-                // updated.
-                if (linkChannel != null)
+                // Text values are written back to the linked property as strings, when it exists
+                // and can be written; if the set is refused with an ArgumentException, it is
+                // traced. The local value is updated in every case.
+                CyveDex.Object link = linkChannel;
+                if (link != null)
                 {
                     CyveDex.Values.Text text = value as CyveDex.Values.Text;
                     if (text != (CyveDex.Values.Text)null)
                     {
-                        if (linkChannel == null) return;
-
-                        System.Type type = linkChannel.GetType();
+                        System.Type type = link.GetType();
                         System.Reflection.PropertyInfo info = type.GetProperty(propertyName);
-                        if (info == null || !info.CanWrite) return; 
-                        try
+                        if (info != null && info.CanWrite)
                         {
-                            info.SetValue(linkChannel, text.ToString(), null);
-                        }
-                        catch (System.ArgumentException ex)
-                        {
-                            System.Diagnostics.Trace.WriteLineIf(CyveDex.Channels.Channel.traceSwitch.TraceWarning, "Set '" + this.propertyName + "' : " + ex.Message, this.GetType().ToString());
+                            try
+                            {
+                                info.SetValue(link, text.ToString(), null);
+                            }
+                            catch (System.ArgumentException ex)
+                            {
+                                System.Diagnostics.Trace.WriteLineIf(CyveDex.Channels.Channel.traceSwitch.TraceWarning, "Set '" + this.propertyName + "' : " + ex.Message, this.GetType().ToString());
+                            }
                         }
                     }
                 }

@@ -26,10 +26,9 @@ namespace CyveDex.Values {
 
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
-			// Unlike the DateTime converter, a missing culture throws here instead of being
-			// returned as an object.
+			// With no culture the current culture is assumed, as TypeConverter does.
 			if(culture == null)
-				throw new ArgumentNullException("culture");
+				culture = CultureInfo.CurrentCulture;
 			if(destinationType == typeof(string))
 			{
 				Boolean b = value as Boolean;

@@ -33,7 +33,7 @@ namespace CyveDex.Values {
 			if(d != null && destinationType == typeof(string))
 			{
 				if(culture == null)
-					return new ArgumentNullException("culture");
+					culture = CultureInfo.CurrentCulture;
 				return d.ToString(culture.DateTimeFormat);
 			}
 			return "Type Mismatch";

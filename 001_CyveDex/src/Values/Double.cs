@@ -29,7 +29,7 @@ namespace CyveDex.Values
 		{
 			if (culture == null)
 			{
-				throw new ArgumentNullException("culture");
+				culture = CultureInfo.CurrentCulture;
 			}
 			if (destinationType == typeof(System.String))
 			{
@@ -241,12 +241,12 @@ namespace CyveDex.Values
 		/// <paramref name="value2"/>, otherwise <c>false</c>.</returns>
 		public static bool operator ==(Double value1, Double value2)
 		{
-			// Two references to the same instance are equal; separate instances are never equal,
-			// even when they hold the same number.
+			// Two references to the same instance are equal; separate instances are equal when
+			// they hold the same number.
 			if((object)value1 == (object)value2) return true;
 			if (((object) value1 == null) || ((object) value2 == null)) return false;
 
-			return false;
+			return value1.val == value2.val;
 		}
 	
 		/// <summary>
@@ -259,7 +259,7 @@ namespace CyveDex.Values
 		public static bool operator !=(Double value1, Double value2)
 		{
 			if((object)value1 == (object)value2) return false;
-			if (((object) value1 != null) && ((object) value2 != null)) return true;
+			if (((object) value1 != null) && ((object) value2 != null)) return value1.val != value2.val;
 
 			return true;
 		}
@@ -272,7 +272,7 @@ namespace CyveDex.Values
 		/// <c>false</c> otherwise.</returns>
 		public override bool Equals(object obj)
 		{
-			// Through the == operator above this gives true only when obj is this same instance.
+			// This goes through the Value operator, which compares a Double by its number.
 			Value temp = obj as Value;
 			if (temp == (Value)null) return false;
 			return (this == temp);

@@ -37,8 +37,8 @@ namespace CyveDex.Values
 
 			if (s != null)
 			{
-				// A string always becomes a one-element array; a list such as "{1, 2}" is not
-				// split and gives NaN.
+				// A single number gives a one-element array; a list such as "{1, 2}" gives one
+				// element per number.
 				return new DoubleArray(s);
 			}
 			else
@@ -59,7 +59,7 @@ namespace CyveDex.Values
 		{
 			if (culture == null)
 			{
-				throw new ArgumentNullException("culture");
+				culture = CultureInfo.CurrentCulture;
 			}
 
 			if (destinationType == typeof(String))    
@@ -100,12 +100,12 @@ namespace CyveDex.Values
 		/// Compare with another object.
 		/// </summary>
 		/// <param name="obj">The object to compare with.</param>
-		/// <returns>0 if obj is a double[] holding the same values, otherwise 1.</returns>
+		/// <returns>0 if obj is a DoubleArray or double[] holding the same values, otherwise 1.</returns>
 		public override int CompareTo(object obj)
 		{
-			// Only a raw double[] can match; another DoubleArray is not a double[], so it always
-			// compares as 1.
-			double[] dw = obj as double[];
+			// Another DoubleArray is compared by the array it holds.
+			DoubleArray other = obj as DoubleArray;
+			double[] dw = ((object)other != null) ? other.val : obj as double[];
 
 			if (dw == null)
 			{
@@ -143,14 +143,18 @@ namespace CyveDex.Values
 		/// <summary>
 		/// Constructor to build the value from a string.
 		/// </summary>
-		/// <param name="value">A string holding a single number.</param>
+		/// <param name="value">A string holding a single number, or a list such as "{1.5, 2.5}" as ToString writes it.</param>
 		public DoubleArray(string value)
 		{
-			val = new double[1];
-			// Text that does not parse gives a single NaN element instead of an exception.
-			if (!double.TryParse(value, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out val[0]))
+			string[] items = (value == null) ? new string[1] : value.Trim('{', '}').Split(new string[] { ", " }, StringSplitOptions.None);
+			val = new double[items.Length];
+			for (int i = 0; i < items.Length; i++)
 			{
-				val[0] = double.NaN;
+				// Text that does not parse gives a NaN element instead of an exception.
+				if (!double.TryParse(items[i], NumberStyles.Any, NumberFormatInfo.CurrentInfo, out val[i]))
+				{
+					val[i] = double.NaN;
+				}
 			}
 		}
 
@@ -161,9 +165,8 @@ namespace CyveDex.Values
 		/// <returns>A Boolean value equivalent to the value of this instance.</returns>
 		public bool ToBoolean(IFormatProvider provider)
 		{
-			// The Convert methods get the whole double[] as an object, so they depend on how
-			// Convert treats an array with no IConvertible implementation.
-			return System.Convert.ToBoolean(val, provider);
+			// The scalar conversions use the first element, as GetHashCode does.
+			return System.Convert.ToBoolean(val[0], provider);
 		}
 
 		/// <summary>
@@ -173,7 +176,7 @@ namespace CyveDex.Values
 		/// <returns>An 8-bit unsigned integer equivalent to the value of this instance.</returns>
 		public byte ToByte(IFormatProvider provider)
 		{
-			return System.Convert.ToByte(val, provider);
+			return System.Convert.ToByte(val[0], provider);
 		}
 
 		/// <summary>
@@ -183,7 +186,7 @@ namespace CyveDex.Values
 		/// <returns>A Unicode character equivalent to the value of this instance.</returns>
 		public char ToChar(IFormatProvider provider)
 		{
-			return System.Convert.ToChar(val, provider);
+			return System.Convert.ToChar(val[0], provider);
 		}
 
 		/// <summary>
@@ -193,7 +196,7 @@ namespace CyveDex.Values
 		/// <returns>A DateTime instance equivalent to the value of this instance.</returns>
 		public System.DateTime ToDateTime(IFormatProvider provider)
 		{
-			return System.Convert.ToDateTime(val, provider);
+			return System.Convert.ToDateTime(val[0], provider);
 		}
 
 		/// <summary>
@@ -203,7 +206,7 @@ namespace CyveDex.Values
 		/// <returns>A Decimal number equivalent to the value of this instance.</returns>
 		public decimal ToDecimal(IFormatProvider provider)
 		{
-			return System.Convert.ToDecimal(val, provider);
+			return System.Convert.ToDecimal(val[0], provider);
 		}
 
 		/// <summary>
@@ -213,7 +216,7 @@ namespace CyveDex.Values
 		/// <returns>A double-precision floating-point number equivalent to the value of this instance.</returns>
 		public double ToDouble(IFormatProvider provider)
 		{
-			return System.Convert.ToDouble(val, provider);
+			return System.Convert.ToDouble(val[0], provider);
 		}
 
 		/// <summary>
@@ -223,7 +226,7 @@ namespace CyveDex.Values
 		/// <returns>A 16bit signed integer equivalent to the value of this instance</returns>
 		public short ToInt16(IFormatProvider provider)
 		{
-			return System.Convert.ToInt16(val, provider);
+			return System.Convert.ToInt16(val[0], provider);
 		}
 
 		/// <summary>
@@ -233,7 +236,7 @@ namespace CyveDex.Values
 		/// <returns>A 32bit signed integer equivalent to the value of this instance</returns>
 		public int ToInt32(IFormatProvider provider)
 		{
-			return System.Convert.ToInt32(val, provider);
+			return System.Convert.ToInt32(val[0], provider);
 		}
 
 		/// <summary>
@@ -243,7 +246,7 @@ namespace CyveDex.Values
 		/// <returns>A 64bit signed integer equivalent to the value of this instance</returns>
 		public long ToInt64(IFormatProvider provider)
 		{
-			return System.Convert.ToInt64(val, provider);
+			return System.Convert.ToInt64(val[0], provider);
 		}
 
 		/// <summary>
@@ -253,7 +256,7 @@ namespace CyveDex.Values
 		/// <returns>An 8-bit signed integer equivalent to the value of this instance.</returns>
 		public sbyte ToSByte(IFormatProvider provider)
 		{
-			return System.Convert.ToSByte(val, provider);
+			return System.Convert.ToSByte(val[0], provider);
 		}
 
 		/// <summary>
@@ -263,7 +266,7 @@ namespace CyveDex.Values
 		/// <returns>A sinle-precision floating-point number equivalent to the value of this instance.</returns>
 		public float ToSingle(IFormatProvider provider)
 		{
-			return System.Convert.ToSingle(val, provider);
+			return System.Convert.ToSingle(val[0], provider);
 		}
 
 		/// <summary>
@@ -283,7 +286,7 @@ namespace CyveDex.Values
 		/// <returns>A 16bit unsigned integer equivalent to the value of this instance</returns>
 		public ushort ToUInt16(IFormatProvider provider)
 		{
-			return System.Convert.ToUInt16(val, provider);
+			return System.Convert.ToUInt16(val[0], provider);
 		}
 
 		/// <summary>
@@ -293,7 +296,7 @@ namespace CyveDex.Values
 		/// <returns>A 32bit unsigned integer equivalent to the value of this instance</returns>
 		public uint ToUInt32(IFormatProvider provider)
 		{
-			return System.Convert.ToUInt32(val, provider);
+			return System.Convert.ToUInt32(val[0], provider);
 		}
 
 		/// <summary>
@@ -303,7 +306,7 @@ namespace CyveDex.Values
 		/// <returns>A 64bit unsigned integer equivalent to the value of this instance</returns>
 		public ulong ToUInt64(IFormatProvider provider)
 		{
-			return System.Convert.ToUInt64(val, provider);
+			return System.Convert.ToUInt64(val[0], provider);
 		}
 
 		/// <summary>
@@ -407,7 +410,10 @@ namespace CyveDex.Values
 		{
 			if (ReferenceEquals(value1, value2))
 				return true;
-			return false;
+			if (ReferenceEquals(value1, null) || ReferenceEquals(value2, null))
+				return false;
+			// Distinct arrays are equal when they hold the same numbers.
+			return value1.CompareTo(value2) == 0;
 		}
 
 		/// <summary>
@@ -418,9 +424,7 @@ namespace CyveDex.Values
 		/// <returns>True if the Values are not equal.</returns>
 		public static bool operator != (DoubleArray value1, DoubleArray value2)
 		{
-			if (ReferenceEquals(value1, value2))
-				return false;
-			return true;
+			return !(value1 == value2);
 		}
 
 		/// <summary>
@@ -430,8 +434,8 @@ namespace CyveDex.Values
 		/// <returns>True of the objects match.</returns>
 		public override bool Equals(object obj)
 		{
-			// Equals always returns false, even for the same instance.
-			return false;
+			DoubleArray other = obj as DoubleArray;
+			return other == this;
 		}
 
 		/// <summary>
@@ -444,9 +448,9 @@ namespace CyveDex.Values
 			{
 				if (val.Length > 0)
 				{
-					// The hash is the first element rounded to an int, so 2.4 and 2.0 give the
-					// same hash. NaN or a value outside the int range throws OverflowException.
-					return System.Convert.ToInt32(val[0]);
+					// The hash comes from the first element, so arrays that share a first element
+					// share a hash code.
+					return val[0].GetHashCode();
 				}
 				else
 				{

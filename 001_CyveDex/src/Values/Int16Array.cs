@@ -31,11 +31,11 @@ namespace CyveDex.Values
 		}
 		public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
 		{
-			// The culture supplies the number format, so a null culture is refused before any
-			// conversion.
+			// The culture supplies the number format; with no culture the current culture is
+			// assumed, as TypeConverter does.
 			if (culture == null)
 			{
-				throw new ArgumentNullException("culture");
+				culture = CultureInfo.CurrentCulture;
 			}
 			if (destinationType == typeof(System.String))
 			{
@@ -87,17 +87,17 @@ namespace CyveDex.Values
 		/// </returns>
 		public override int CompareTo(object obj)
 		{
-			// Only a raw Int16[] compares as equal here; another Int16Array instance is not an
-			// Int16[], so it always compares as 1.
-			System.Int16[] val1 = obj as System.Int16[];
+			// Another Int16Array is compared by the array it holds, as is a raw Int16[].
+			Int16Array other = obj as Int16Array;
+			System.Int16[] val1 = ((object)other != null) ? other.val : obj as System.Int16[];
 			if (val1 == null) return 1;	// null cannot equal a non null value
-			// The result is never negative, so this method reports only equal (0) or different (1)
-			// and gives no ordering.
-			if (val1.Length!= val.Length) return 1;	// Arrays are different length
+			// A shorter array sorts first; arrays of one length sort by their first differing
+			// element.
+			if (val1.Length!= val.Length) return val.Length.CompareTo(val1.Length);	// Arrays are different length
 			for (int i = 0; i<val1.Length;i++)
 			{
 				if (val1[i]!=val[i])
-					return 1; // Arrays have different contents
+					return val[i].CompareTo(val1[i]); // Arrays have different contents
 			}
 			return 0;
 		}
@@ -131,19 +131,21 @@ namespace CyveDex.Values
 
 		#region IConvertible Members
 
+		// The scalar conversions use the first element, as GetHashCode does.
+
 		public bool ToBoolean(System.IFormatProvider provider)
 		{
-			return System.Convert.ToBoolean(val,provider);
+			return System.Convert.ToBoolean(val[0],provider);
 		}
 
 		public byte ToByte(System.IFormatProvider provider)
 		{
-			return System.Convert.ToByte(val,provider);
+			return System.Convert.ToByte(val[0],provider);
 		}
 
 		public char ToChar(System.IFormatProvider provider)
 		{
-			return System.Convert.ToChar(val,provider);
+			return System.Convert.ToChar(val[0],provider);
 		}
 
 		/// <remarks>
@@ -151,42 +153,42 @@ namespace CyveDex.Values
 		/// </remarks>
 		public System.DateTime ToDateTime(System.IFormatProvider provider)
 		{
-			return System.Convert.ToDateTime(val,provider);
+			return System.Convert.ToDateTime(val[0],provider);
 		}
 
 		public decimal ToDecimal(System.IFormatProvider provider)
 		{
-			return  System.Convert.ToDecimal(val,provider);
+			return  System.Convert.ToDecimal(val[0],provider);
 		}
 
 		public double ToDouble(System.IFormatProvider provider)
 		{
-			return System.Convert.ToDouble(val,provider);
+			return System.Convert.ToDouble(val[0],provider);
 		}
 
 		public short ToInt16(System.IFormatProvider provider)
 		{
-			return System.Convert.ToInt16(val,provider);
+			return System.Convert.ToInt16(val[0],provider);
 		}
 
 		public int ToInt32(System.IFormatProvider provider)
 		{
-			return System.Convert.ToInt32(val,provider);
+			return System.Convert.ToInt32(val[0],provider);
 		}
 
 		public long ToInt64(System.IFormatProvider provider)
 		{
-			return System.Convert.ToInt64(val,provider);
+			return System.Convert.ToInt64(val[0],provider);
 		}
 
 		public sbyte ToSByte(System.IFormatProvider provider)
 		{
-			return System.Convert.ToSByte(val,provider);
+			return System.Convert.ToSByte(val[0],provider);
 		}
 
 		public float ToSingle(System.IFormatProvider provider)
 		{
-			return System.Convert.ToSingle(val,provider);
+			return System.Convert.ToSingle(val[0],provider);
 		}
 
 		public string ToString(System.IFormatProvider provider)
@@ -196,17 +198,17 @@ namespace CyveDex.Values
 
 		public ushort ToUInt16(System.IFormatProvider provider)
 		{
-			return System.Convert.ToUInt16(val,provider);
+			return System.Convert.ToUInt16(val[0],provider);
 		}
 
 		public uint ToUInt32(System.IFormatProvider provider)
 		{
-			return System.Convert.ToUInt32(val,provider);
+			return System.Convert.ToUInt32(val[0],provider);
 		}
 
 		public ulong ToUInt64(System.IFormatProvider provider)
 		{
-			return System.Convert.ToUInt64(val,provider);
+			return System.Convert.ToUInt64(val[0],provider);
 		}
 
 		/// <remarks>
@@ -288,12 +290,12 @@ namespace CyveDex.Values
 		/// </summary>
 		public static bool operator ==(Int16Array value1, Int16Array value2)
 		{
-			// Two references to the same instance are equal; distinct instances are never equal,
-			// even with the same contents.
+			// Two references to the same instance are equal; distinct instances are equal when
+			// they hold the same numbers.
 			if((object)value1 == (object)value2) return true;
 			if (((object) value1 == null) || ((object) value2 == null)) return false;
 
-			return false;
+			return value1.CompareTo(value2) == 0;
 		}
 
 		/// <summary>
@@ -302,7 +304,7 @@ namespace CyveDex.Values
 		public static bool operator !=(Int16Array value1, Int16Array value2)
 		{
 			if((object)value1 == (object)value2) return false;
-			if (((object) value1 != null) && ((object) value2 != null)) return true;
+			if (((object) value1 != null) && ((object) value2 != null)) return value1.CompareTo(value2) != 0;
 
 			return true;
 		}
@@ -312,7 +314,7 @@ namespace CyveDex.Values
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			return false;
+			return (obj as Int16Array) == this;
 		}
 
 		/// <summary>

@@ -198,8 +198,7 @@ namespace CyveDex.Values
 		/// <summary>
 		/// The hex digits.
 		/// </summary>
-		[NonSerialized]
-		private char[] cHexa = new char[]{'0', '1', '2', '3', '4', '5', '6', '7', '8', '9', 'A', 'B', 'C', 'D', 'E', 'F'};
+		private static char[] cHexa = new char[]{'0', '1', '2', '3', '4', '5', '6', '7', '8', '9', 'A', 'B', 'C', 'D', 'E', 'F'};
 
 		/// <summary>
 		/// Creates an instance of zero.
@@ -293,11 +292,12 @@ namespace CyveDex.Values
 		/// <returns>True if the integers are equal.</returns>
 		public static bool operator == (Integer value1, Integer value2)
 		{
-			// Equality here is by reference, so two separate instances holding the same number
-			// compare as unequal with == and !=.
+			// Two separate instances are equal when they hold the same number.
 			if (ReferenceEquals(value1, value2))
 				return true;
-			return false;
+			if (ReferenceEquals(value1, null) || ReferenceEquals(value2, null))
+				return false;
+			return value1.val == value2.val;
 		}
 
 		/// <summary>
@@ -310,7 +310,9 @@ namespace CyveDex.Values
 		{
 			if (ReferenceEquals(value1, value2))
 				return false;
-			return true;
+			if (ReferenceEquals(value1, null) || ReferenceEquals(value2, null))
+				return true;
+			return value1.val != value2.val;
 		}
 
 		/// <summary>
@@ -320,12 +322,10 @@ namespace CyveDex.Values
 		/// <returns>True of the objects match.</returns>
 		public override bool Equals(object obj)
 		{
-			// Because == is by reference, Equals is true only when obj is this same instance, even
-			// though GetHashCode is built from the number.
-			Value val = obj as Value;
+			// Another Integer matches when it holds the same number, as GetHashCode is built from
+			// the number.
+			Integer val = obj as Integer;
 			
-			// The == used here is the Value overload, with both operands typed as Value, not the
-			// Integer one.
 			return val != null && this == val;
 		}
 
@@ -335,8 +335,7 @@ namespace CyveDex.Values
 		/// <returns>The hash code.</returns>
 		public override int GetHashCode()
 		{
-			// Equal numbers always give equal hash codes, so the hash is consistent with Equals,
-			// which is stricter.
+			// Equal numbers always give equal hash codes, so the hash is consistent with Equals.
 			return val.GetHashCode();
 		}		
 	
@@ -459,8 +458,8 @@ namespace CyveDex.Values
 			if(iDec < 0)
 			{
 				bSign = true;
-				// Negating int.MinValue overflows back to itself in unchecked arithmetic, so the
-				// loop below does not run for that value.
+				// Negating int.MinValue overflows back to itself in unchecked arithmetic; the cast to
+				// uint below still gives 2147483648, which is that value's magnitude.
 				iDec *= -1;
 			}
 			else
@@ -474,15 +473,16 @@ namespace CyveDex.Values
 
 			// Digits come out least significant first, so they are stored right to left. For
 			// example, 26 in base 16 stores 10 then 1 and reads out as "1A".
-			for (;iDec > 0; iDec /= numberBase)
+			uint uDec = (uint)iDec;
+			for (;uDec > 0; uDec /= (uint)numberBase)
 			{
-				int rem = iDec % numberBase;
+				int rem = (int)(uDec % (uint)numberBase);
 				
 				result[--nPos] = rem;
 			}
 
-			// The loop only ends once iDec is no longer positive, so this test never throws.
-			if(iDec > 0)
+			// The loop only ends once uDec is no longer positive, so this test never throws.
+			if(uDec > 0)
 				throw new ArgumentOutOfRangeException("iDec", iDec, "iDec - Too large");
 
 			for (int i = nPos; i < nSize; i++)
@@ -550,13 +550,17 @@ namespace CyveDex.Values
 			try
 			{ 
 				d = value.ToDouble();
-				// For any other Value the sum is a double, passed to the object constructor, which
-				// rounds it to the nearest int. A sum outside the int range gives zero.
-				return (new Integer(val + d));
+				// For any other Value the sum is a double, rounded to the nearest int. A sum
+				// outside the int range gives OutOfRange.
+				return (new Integer(System.Convert.ToInt32(val + d)));
 			}
 			catch (FormatException)
 			{
 				return Values.TypeMismatch;
+			}
+			catch (OverflowException)
+			{
+				return Values.OutOfRange;
 			}
 		
 		}
@@ -584,13 +588,17 @@ namespace CyveDex.Values
 			try
 			{
 				double d = value.ToDouble();
-				// The difference is a double, rounded through the object constructor; a result out
-				// of range gives zero.
-				return (new Integer(val - d));
+				// The difference is a double, rounded to the nearest int; a result out of range
+				// gives OutOfRange.
+				return (new Integer(System.Convert.ToInt32(val - d)));
 			}
 			catch (FormatException)
 			{
 				return Values.TypeMismatch;
+			}
+			catch (OverflowException)
+			{
+				return Values.OutOfRange;
 			}
 		}
 
@@ -617,13 +625,17 @@ namespace CyveDex.Values
 			try
 			{
 				double d = value.ToDouble();
-				// The product is a double, rounded through the object constructor, so 3 times 1.5
-				// gives 4 because 4.5 rounds to even.
-				return (new Integer(val * d));
+				// The product is a double, rounded to the nearest int, so 3 times 1.5 gives 4
+				// because 4.5 rounds to even; a result out of range gives OutOfRange.
+				return (new Integer(System.Convert.ToInt32(val * d)));
 			}
 			catch (FormatException)
 			{
 				return Values.TypeMismatch;
+			}
+			catch (OverflowException)
+			{
+				return Values.OutOfRange;
 			}
 		}
 
@@ -651,12 +663,16 @@ namespace CyveDex.Values
 			{
 				double d = value.ToDouble();
 				// Division by a non-Integer is done in double arithmetic, so a zero divisor gives
-				// infinity or NaN, and the object constructor turns those into zero.
-				return (new Integer(val / d));
+				// infinity or NaN, which are out of range and give OutOfRange.
+				return (new Integer(System.Convert.ToInt32(val / d)));
 			}
 			catch (FormatException)
 			{
 				return Values.TypeMismatch;
+			}
+			catch (OverflowException)
+			{
+				return Values.OutOfRange;
 			}
 		}
 	}

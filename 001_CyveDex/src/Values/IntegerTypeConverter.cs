@@ -39,12 +39,10 @@ namespace CyveDex.Values
 		/// <param name="value"> The Object to convert.</param>
 		/// <param name="destinationType"> The Type to convert the value parameter to.</param>
 		/// <returns> An Object that represents the converted value.</returns>
-		/// <exception cref="System.ArgumentNullException"/>
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
-			// Culture is required here even though ConvertFrom ignores it.
 			if (culture == null)
-				throw new System.ArgumentNullException("culture");
+				culture = CultureInfo.CurrentCulture;
 
 			if (destinationType == typeof(string))
 			{

@@ -88,9 +88,9 @@ namespace CyveDex.Values {
 		public double ToDouble(IFormatProvider provider) {
 			double result;
 
-			// This overload ignores the provider and parses with current culture settings. Text
-			// that does not parse gives NaN.
-			if(double.TryParse(val, out result)) {
+			// The text is parsed with the provider's number format. Text that does not parse
+			// gives NaN.
+			if(double.TryParse(val, NumberStyles.Float | NumberStyles.AllowThousands, provider, out result)) {
 				return result;
 			}
 
@@ -381,8 +381,8 @@ namespace CyveDex.Values {
 
 			if(tVal != null && destinationType == typeof(string)) {
 				if(culture == null) {
-					// The exception is returned as the result, not thrown.
-					return new ArgumentNullException("culture");
+					// With no culture the current culture is assumed, as TypeConverter does.
+					culture = CultureInfo.CurrentCulture;
 				}
 
 				return tVal.ToString(culture);

@@ -60,11 +60,10 @@ namespace CyveDex.Values
 
 		    if (timeSpan != null && destinationType == typeof(String))
 		    {
-				// Returning rather than throwing hands the ArgumentNullException object back to
-				// the caller as the converted value.
+				// With no culture the current culture is assumed, as TypeConverter does.
 				if (culture == null)
 				{
-					return new ArgumentNullException("culture");
+					culture = System.Globalization.CultureInfo.CurrentCulture;
 				}
 
 		        // The overload taking an IFormatProvider passes the span through Convert.ToString,

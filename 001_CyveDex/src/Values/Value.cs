@@ -107,12 +107,12 @@ namespace CyveDex.Values
 			// First we check with those two special cases
 
 			if (value1.GetType() == typeof(Boolean))
-				try {bool b1 = Convert.ToBoolean(value1); bool b2 = Convert.ToBoolean(value2); return (b1==b2);} catch(FormatException){return false;}
+				try {bool b1 = Convert.ToBoolean(value1); bool b2 = Convert.ToBoolean(value2); return (b1==b2);} catch(FormatException){return false;} catch(InvalidCastException){return false;}
 
-			// Only Boolean and Double are compared by content, through Convert, which needs the
-			// operands to be IConvertible; any other type is equal only to itself.
+			// Only Boolean and Double are compared by content, through Convert; a partner that is
+			// not IConvertible is unequal, as with !=. Any other type is equal only to itself.
 			if(value1.GetType() == typeof(Double))
-				try {double d1 = Convert.ToDouble(value1); double d2 = Convert.ToDouble(value2); return (d1==d2);} catch(FormatException){return false;}
+				try {double d1 = Convert.ToDouble(value1); double d2 = Convert.ToDouble(value2); return (d1==d2);} catch(FormatException){return false;} catch(InvalidCastException){return false;}
 
 			// Distinct instances of other subclasses are never equal here.
 			return false;

@@ -268,14 +268,16 @@ namespace CyveDex.Logic.Message
 		/// See what this ojbect is worth.
 		/// </summary>
 		/// <param name="obj">Who's worth are we comparing this with.</param>
-		/// <returns>0 if obj is this same instance, otherwise 1.</returns>
+		/// <returns>0 if obj is this same instance, otherwise the order of the two timestamps; 1 for anything
+		/// that is not a Message.</returns>
 		public override int CompareTo(object obj)
 		{
 			Message objMsg = obj as Message;
 
 			if (!ReferenceEquals(this, objMsg))
 			{
-				return 1;
+				// Messages sort by time, so a.CompareTo(b) and b.CompareTo(a) have opposite signs.
+				return ReferenceEquals(objMsg, null) ? 1 : timestamp.CompareTo(objMsg.timestamp);
 			}
 			return 0;
 		}
