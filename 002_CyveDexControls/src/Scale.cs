@@ -17,7 +17,6 @@ namespace CyveDex.Controls
 	public class Scale : SubObject, ISupportInitialize
 	{
 		const double VERY_SMALL_DOUBLE = 0.0000000001;
-		const float VERY_SMALL_FLOAT = 0.0000000001f;
 
 		// Class private variables
 		private double defaultPosition = 0.8;
