@@ -36,7 +36,7 @@ namespace CyveDex.Controls
 		protected double	fillFinish = 0.7;
 
 		protected bool			updateOnDrag = true;
-		protected double		defaultValue = (double) 0;
+		protected double		defaultValue = 0;
 		protected bool			autoReturn = false;
 
 		protected object		value = (double) 0;
@@ -45,8 +45,8 @@ namespace CyveDex.Controls
 		protected bool			enabled = true;
 		protected bool			visible = true;
 
-		protected double		minimum = (double) 0;
-		protected double		maximum = (double) 100;
+		protected double		minimum = 0;
+		protected double		maximum = 100;
 		protected NeedleRangeSources			rangeSource = NeedleRangeSources.Scale;
 
 		/// <summary>
@@ -56,17 +56,17 @@ namespace CyveDex.Controls
 		{
 			autoReturn = false;
 			color = Color.SteelBlue;
-			defaultValue = (double) 0;
+			defaultValue = 0;
 			destination= "";
 			destinationChannel = null;
 			enabled = true;
 			fillColor = Color.LightSteelBlue;
 			fillEnabled = false;
-			fillFinish = (double) 0.7;
-			fillStart = (double) 0.3;
+			fillFinish = 0.7;
+			fillStart = 0.3;
 			fillStyle = FillStyles.Solid;
-			minimum = (double) 0;
-			maximum = (double) 100;
+			minimum = 0;
+			maximum = 100;
 			rangeSource = NeedleRangeSources.Scale;
 			source = "";
 			sourceChannel = null;
@@ -75,7 +75,7 @@ namespace CyveDex.Controls
 			visible = true;
 
 			useTempValue = false;
-			tempValue = (double) 0;
+			tempValue = 0;
 			krtValue = Values.Values.Zero;
 
 			srcHdlr  = new CyveDex.Channels.ValueChangedEventHandler( OnValueChanged );
@@ -417,7 +417,7 @@ namespace CyveDex.Controls
 		/// </summary>
 		[ Category("Needle") ]
 		[ Description("Gets or Sets the Fill Start position as a proportion of the size of the control (0..1)") ]
-		[ DefaultValue( (double) 0.3 ) ]
+		[ DefaultValue( 0.3 ) ]
 		public double FillStart
 		{
 			get { return fillStart; }
@@ -436,7 +436,7 @@ namespace CyveDex.Controls
 		/// </summary>
 		[ Category("Needle") ]
 		[ Description("Gets or Sets the Fill Finish position as a proportion of the size of the control (0..1)") ]
-		[ DefaultValue( (double) 0.7 ) ]
+		[ DefaultValue( 0.7 ) ]
 		public double FillFinish
 		{
 			get { return fillFinish; }

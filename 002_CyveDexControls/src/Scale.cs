@@ -120,7 +120,7 @@ namespace CyveDex.Controls
 			minorMarksDivisions = 4;
 			decimalPlaces = 0;
 			numericLabelFormat = "N0";
-			labelsText = (string[])null;
+			labelsText = null;
 
 			thresholds = new ThresholdCollection();
 			propertyHdlr = new System.ComponentModel.PropertyChangedEventHandler(OnChildPropertyChanged);
@@ -1117,7 +1117,7 @@ namespace CyveDex.Controls
 							}
 
 							g.DrawString(label, LabelFont, labelBrush, 
-								(float)(int)(xPosition-0.5*size.Width), (float)(int)(yPosition));
+								(float)(int)(xPosition-0.5*size.Width), (float)yPosition);
 							
 							iLabelAfter = labelEvery;
 						}
@@ -1275,7 +1275,7 @@ namespace CyveDex.Controls
 								}
 							}
 							g.DrawString(label, LabelFont, labelBrush, 
-								(float)(int)(xPosition), (float)(int)(yPosition-0.5*size.Height));	
+								(float)xPosition, (float)(int)(yPosition-0.5*size.Height));	
 																													
 							iLabelAfter = labelEvery;
 						}

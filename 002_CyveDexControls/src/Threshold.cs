@@ -464,7 +464,7 @@ namespace CyveDex.Controls
 				Dist = (float)(MarkLength*(xScale+yScale)*0.25);
 				if(markPosition == ScaleMarkPositions.Outside)
 				{
-					CalcPoint((float)(1), (float)Angle, out Center);
+					CalcPoint(1, (float)Angle, out Center);
 					MarkP.Y = Dist;
 				}
 				else if(markPosition == ScaleMarkPositions.Inside)

@@ -40,7 +40,7 @@ namespace CyveDex.Values
 				}
 				else
 				{
-					NumberFormatInfo formatInfo = (NumberFormatInfo)culture.NumberFormat;
+					NumberFormatInfo formatInfo = culture.NumberFormat;
 					return val.ToString(formatInfo);
 				}
 			}

@@ -50,7 +50,7 @@ namespace CyveDex.Values
 					// A value that is not an Int16Array throws InvalidCastException here instead
 					// of giving "Type Mismatch".
 					Int16Array val = (Int16Array)value;
-					NumberFormatInfo formatInfo = (NumberFormatInfo)culture.NumberFormat;
+					NumberFormatInfo formatInfo = culture.NumberFormat;
 					return val.ToString(formatInfo);
 				}
 			}

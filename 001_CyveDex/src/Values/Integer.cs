@@ -410,7 +410,7 @@ namespace CyveDex.Values
 				// As Hex:
 					try
 					{			
-						return DecimalToBase(System.Convert.ToInt32(val), 16, 1);
+						return DecimalToBase(val, 16, 1);
 					}
 					catch (Exception e)
 					{		
@@ -423,7 +423,7 @@ namespace CyveDex.Values
 				// As Octal:
 					try
 					{			
-						return DecimalToBase(System.Convert.ToInt32(val), 8, 1);
+						return DecimalToBase(val, 8, 1);
 					}
 					catch (Exception e)
 					{		

@@ -80,7 +80,7 @@ namespace CyveDex.Logic.Message {
 			sb.Append(Priority.ToString());
 			if(!String.IsNullOrEmpty(code)) {
 				sb.Append(". ");
-				sb.Append(code.ToString());
+				sb.Append(code);
 				sb.Append(". ");
 			}
 			else if(!String.IsNullOrEmpty(Source)) {
@@ -109,7 +109,7 @@ namespace CyveDex.Logic.Message {
 			sb.Append(Timestamp.ToString(format,formatProvider));
 			if(!String.IsNullOrEmpty(code)) {
 				sb.Append(' ');
-				sb.Append(code.ToString());
+				sb.Append(code);
 			}
 			sb.Append(' ');
 			// Priority is written as its number here, unlike the short form, which writes its
