@@ -57,11 +57,9 @@ namespace CyveDex
 
             try 
 			{
-                // This instance is used only for its type and is replaced on the next line.
-                objChildren = new ChannelCollection();
                 // The as cast leaves objChildren null if the stored entry is not a
                 // ChannelCollection.
-                objChildren = info.GetValue("Children", objChildren.GetType()) as ChannelCollection;
+                objChildren = info.GetValue("Children", typeof(ChannelCollection)) as ChannelCollection;
 
                 // The hook lets children search this collection first and then beyond it through
                 // ChildrenOnObjectSearch.

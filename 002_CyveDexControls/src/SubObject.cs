@@ -458,8 +458,7 @@ namespace CyveDex.Controls
 				{
 					ThresholdCollection tholds = (ThresholdCollection) value;
 					Threshold[] thresholds = new Threshold[tholds.Count];
-                    System.Type type = typeof(ThresholdCollection);
-                    System.Reflection.ConstructorInfo ctor = type.GetConstructor(new System.Type[] { typeof(Threshold[]) });
+                    System.Reflection.ConstructorInfo ctor = typeof(ThresholdCollection).GetConstructor(new System.Type[] { typeof(Threshold[]) });
 					for (int i = 0; i < tholds.Count; i++)
 						thresholds[i] = tholds[i];
 					return new System.ComponentModel.Design.Serialization.InstanceDescriptor(ctor, new object[] { thresholds });
