@@ -187,9 +187,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				// These resolve to the private statics inherited from Channel, accessed through
-				// the derived class name.
-				return InfoChannel.descriptionPropertyChangedEventArgs;
+				return descriptionPropertyChangedEventArgs;
 			}
 		}
 
@@ -199,7 +197,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.toolTipPropertyChangedEventArgs;
+				return toolTipPropertyChangedEventArgs;
 			}
 		}
 
@@ -209,7 +207,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.unitsPropertyChangedEventArgs;
+				return unitsPropertyChangedEventArgs;
 			}
 		}
 
@@ -219,7 +217,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.lowLowPropertyChangedEventArgs;
+				return lowLowPropertyChangedEventArgs;
 			}
 		}
 
@@ -229,7 +227,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.lowPropertyChangedEventArgs;
+				return lowPropertyChangedEventArgs;
 			}
 		}
 
@@ -239,7 +237,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.normalPropertyChangedEventArgs;
+				return normalPropertyChangedEventArgs;
 			}
 		}
 
@@ -249,7 +247,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.highPropertyChangedEventArgs;
+				return highPropertyChangedEventArgs;
 			}
 		}
 
@@ -259,7 +257,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.highHighPropertyChangedEventArgs;
+				return highHighPropertyChangedEventArgs;
 			}
 		}
 
@@ -269,7 +267,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.normalColorPropertyChangedEventArgs;
+				return normalColorPropertyChangedEventArgs;
 			}
 		}
 
@@ -279,7 +277,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.lowLowColorPropertyChangedEventArgs;
+				return lowLowColorPropertyChangedEventArgs;
 			}
 		}
 
@@ -289,7 +287,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.lowColorPropertyChangedEventArgs;
+				return lowColorPropertyChangedEventArgs;
 			}
 		}
 
@@ -299,7 +297,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.highColorPropertyChangedEventArgs;
+				return highColorPropertyChangedEventArgs;
 			}
 		}
 
@@ -309,7 +307,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.highHighColorPropertyChangedEventArgs;
+				return highHighColorPropertyChangedEventArgs;
 			}
 		}
 
@@ -319,7 +317,7 @@ namespace CyveDex.Channels
 		{
 			get
 			{
-				return InfoChannel.colorPropertyChangedEventArgs;
+				return colorPropertyChangedEventArgs;
 			}
 		}
 		#endregion PropertyChanged event args
