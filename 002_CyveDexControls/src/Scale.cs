@@ -986,8 +986,8 @@ namespace CyveDex.Controls
 		/// </summary>
 		private void DrawHorizontalScale(Graphics g, Font LabelFont, double ratio)
 		{																
-			double ratio10 = 1.0-ratio;
-			double ratio20 = 0.0+ratio;
+			double farEnd = 1.0-ratio;
+			double nearEnd = 0.0+ratio;
 			double rangeRatio;
 			double minorStep = Math.Abs(majorMarksRepeat/minorMarksDivisions);
 			int xPosition;
@@ -1005,7 +1005,7 @@ namespace CyveDex.Controls
 			pen = new Pen(color, (float)lineWidth);					
 			if (lineEnabled)
 			{
-				g.DrawLine(pen, ScaleX(ratio20), ScaleY(position), ScaleX(ratio10), ScaleY(position));
+				g.DrawLine(pen, ScaleX(nearEnd), ScaleY(position), ScaleX(farEnd), ScaleY(position));
 			}
 
 			iDivisions = 0;
@@ -1039,11 +1039,11 @@ namespace CyveDex.Controls
 					rangeRatio = (major-lower) / range;									
 					if (anticlockwise)
 					{
-						xPosition = ScaleX(ratio10 - ((ratio10-ratio20)*rangeRatio));
+						xPosition = ScaleX(farEnd - ((farEnd-nearEnd)*rangeRatio));
 					}
 					else
 					{
-						xPosition = ScaleX(ratio20 + ((ratio10-ratio20)*rangeRatio));
+						xPosition = ScaleX(nearEnd + ((farEnd-nearEnd)*rangeRatio));
 					}
 					if ((iDivisions != 0) || (!first && major < majorMarksStart-VERY_SMALL_DOUBLE))
 					{												
@@ -1143,8 +1143,8 @@ namespace CyveDex.Controls
 		/// </summary>
 		private void DrawVerticalScale(Graphics g, Font LabelFont, double ratio)
 		{								
-			double ratio20 = 0.0 + ratio;
-			double ratio10 = 1.0 - ratio;
+			double nearEnd = 0.0 + ratio;
+			double farEnd = 1.0 - ratio;
 			double rangeRatio;
 			double minorStep = Math.Abs(majorMarksRepeat/minorMarksDivisions);
 			int yPosition;			
@@ -1165,7 +1165,7 @@ namespace CyveDex.Controls
 
 			if (lineEnabled)
 			{
-				g.DrawLine(pen, ScaleX(position), ScaleY(ratio10),ScaleX(position), ScaleY(ratio20));	
+				g.DrawLine(pen, ScaleX(position), ScaleY(farEnd),ScaleX(position), ScaleY(nearEnd));	
 			}
 
 			iDivisions = 0;
@@ -1199,11 +1199,11 @@ namespace CyveDex.Controls
 					rangeRatio = (major-lower) / range;									
 					if (anticlockwise)
 					{
-						yPosition = ScaleY(ratio20 + ((ratio10-ratio20)*rangeRatio));
+						yPosition = ScaleY(nearEnd + ((farEnd-nearEnd)*rangeRatio));
 					}
 					else
 					{
-						yPosition = ScaleY(ratio10 - ((ratio10-ratio20)*rangeRatio));
+						yPosition = ScaleY(farEnd - ((farEnd-nearEnd)*rangeRatio));
 					}
 					
 					if ((iDivisions != 0) || (!first && major < majorMarksStart-VERY_SMALL_DOUBLE))
