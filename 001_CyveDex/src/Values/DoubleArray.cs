@@ -105,22 +105,22 @@ namespace CyveDex.Values
 		{
 			// Another DoubleArray is compared by the array it holds.
 			DoubleArray other = obj as DoubleArray;
-			double[] dw = ((object)other != null) ? other.val : obj as double[];
+			double[] otherVal = ((object)other != null) ? other.val : obj as double[];
 
-			if (dw == null)
+			if (otherVal == null)
 			{
 				return 1;
 			}
 
-			if (dw.Length != val.Length)
+			if (otherVal.Length != val.Length)
 			{
 				return 1;
 			}
 
-			for(int i = 0; i < dw.Length; i++)
+			for(int i = 0; i < otherVal.Length; i++)
 			{
 				// Elements are compared with !=, so an array containing NaN never compares as 0.
-				if (dw[i] != val[i])
+				if (otherVal[i] != val[i])
 				{
 					return 1;
 				}

@@ -431,11 +431,11 @@ namespace CyveDex.Values
 			// Only another TimeSpan can be added; numbers are not taken as seconds.
 			if (value is TimeSpan)
 			{
-				TimeSpan dw = value as TimeSpan;
+				TimeSpan span = value as TimeSpan;
 
 				// Adding spans throws OverflowException when the sum passes System.TimeSpan's
 				// range.
-				return new TimeSpan(val + dw.ToTimeSpan());
+				return new TimeSpan(val + span.ToTimeSpan());
 			}
 
 			// Anything else, including null, returns the shared type-mismatch value instead of
