@@ -125,7 +125,7 @@ namespace CyveDex.Values
 				// A string that does not parse as a 16-bit integer gives the element -32768 rather
 				// than an exception; NumberStyles.Any with the current culture allows signs, group
 				// separators and currency symbols.
-				val[0] = -32768;	// Undefined value
+				val[0] = System.Int16.MinValue;	// Undefined value
 			}
 		}
 
